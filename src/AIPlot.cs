@@ -1,0 +1,10 @@
+namespace AIWar
+{
+    public enum AIPlot
+    {
+        Avenger,
+        Defender,
+        WrathOfNature,
+        Length,
+    }
+}

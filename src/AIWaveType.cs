@@ -1,0 +1,10 @@
+namespace AIWar
+{
+    public enum AIWaveType
+    {
+        Normal,
+        Parasite,
+        Bomber,
+        Stealth
+    }
+}

@@ -1,0 +1,9 @@
+namespace AIWar
+{
+    public enum AchievementLevel
+    {
+        Bronze,
+        Silver,
+        Gold,
+    }
+}

@@ -1,0 +1,10 @@
+namespace AIWar
+{
+    public enum BufferPlayState
+    {
+        Idle,
+        Paused,
+        Playing,
+        Complete,
+    }
+}

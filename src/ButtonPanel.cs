@@ -1,0 +1,13 @@
+namespace AIWar
+{
+    public enum ButtonPanel
+    {
+        None,
+        Left,
+        Right,
+        Center,
+        Top,
+        Bottom,
+        LeftConnector
+    }
+}

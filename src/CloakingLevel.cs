@@ -1,0 +1,9 @@
+namespace AIWar
+{
+    public enum CloakingLevel
+    {
+        None,
+        Partial,
+        Full,
+    }
+}

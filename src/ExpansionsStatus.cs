@@ -1,0 +1,11 @@
+namespace AIWar
+{
+    public enum ExpansionsStatus
+    {
+        Missing,
+        TrialOnly,
+        DisabledTrial,
+        DisabledFull,
+        Available,
+    }
+}

@@ -1,0 +1,9 @@
+namespace AIWar
+{
+    public enum FoWVisibilityType
+    {
+        Normal,
+        WormholesOnly,
+        WormholesAndResources,
+    }
+}
