@@ -440,42 +440,6 @@ namespace AIWar
 		public RelativeStrengths RelativeStrengths;
 		public RelativeWeaknesses RelativeWeaknesses;
 
-		public int AttackPower;
-		public int AttackRecharge;
-		public int ShipLevel;
-		public FInt RepairMetalCost;
-		public FInt RepairCrystalCost;
-		public FInt SelfBuildRate;
-		public FInt SelfQueueBuildRate;
-		public FInt AssistanceBoostRate;
-		public bool CanBeRepaired;
-		public bool CanGoThroughWormholes;
-		public FInt ClusterAttackPenalty;
-		public FInt ClusterAttackPenaltyCap;
-		public FInt ClusterAttackBonus;
-		public FInt ClusterAttackBonusCap;
-
-		public int BeamWeaponWidthInBeams;
-
-		/// <summary>
-		/// The higher this is, the more a unit counts against its ship cap and the more its firepower rating is multiplied.
-		/// </summary>
-		public FInt ShipCapMultiplier;
-
-		/// <summary>
-		/// True for ship types that use remaining unit caps.  Other ship types report 10,000 remaining instead.
-		/// </summary>
-		public bool UsesShipCap;
-	
-		/// <summary>
-		/// The attack bonus against this ship type.
-		/// </summary>
-		public FInt GlobalAttackBonusAgainstThis;
-
-		public FInt BasicFirePower;
-		public FInt TripleBasicFirePower;
-
-		private string abilities;
 		public string GetAbilitiesString()
 		{
 			if (abilities != "N")
