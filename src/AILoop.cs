@@ -170,7 +170,7 @@ namespace AIWar
             if (IsAIRunning)
             {
                 if (!GameForm.Instance.IsGameHost ||
-                    GameForm.Instance.RunStatus == FormUpdater.GameState.GameLost ||
+                    (GameForm.Instance.IsGameOver && !GameForm.Instance.players[GameForm.Instance.LocalPlayerNumber].HasWon) ||
                     (GameForm.Instance.CurrentTutorial != null && GameForm.Instance.CurrentTutorial.TutorialLevel == TutorialLevel.Controls))
                 {
                     IsAIRunning = false;
@@ -182,7 +182,7 @@ namespace AIWar
             {
                 if (GameForm.Instance.IsGameHost &&
                     (GameForm.Instance.CurrentTutorial == null || GameForm.Instance.CurrentTutorial.TutorialLevel != TutorialLevel.Controls) &&
-                    GameForm.Instance.RunStatus != FormUpdater.GameState.GameLost &&
+                    !(GameForm.Instance.IsGameOver && !GameForm.Instance.players[GameForm.Instance.LocalPlayerNumber].HasWon) &&
                     !GameForm.Instance.FreezeGameLoop)
                 {
                     AIRandom.Next(0, 1);

@@ -63,7 +63,7 @@ namespace AIWar
             bool successfulSpecialForcesDestination = false, overridableCommand = false,
                 AlsoAttackIrreplaceableStuff, useStrongTargetChoice, useWeakTargetChoice;
 
-            int AIDifficulty = workingPlayer.AIDifficulty;
+            int AIDifficulty = workingPlayer.AIDifficulty.IntValue;
             AlsoAttackIrreplaceableStuff = AIDifficulty >= 5;
             foreach (AIPlanet p in AILoop.Instance.globalPlanetsInternal.Values)
             {
@@ -386,7 +386,7 @@ namespace AIWar
 
                         foreach (AIUnit workingUnit in workingUnitRollup.Units)
                         {
-                            if (workingUnit.ActionStatus != AIUnit.UnitActionStatus.Ready
+                            if (workingUnit.ActionStatus != ActionStatus.Normal
                                 || workingUnit.LastAICommand >= AILoop.Instance.LastAICommand)
                                 continue;
                             if (workingUnit.GuardingObjectNumber > 0
@@ -555,7 +555,7 @@ namespace AIWar
                         successfulSpecialForcesDestination = true;
                         foreach (AIUnit workingUnit in workingUnitRollup.Units)
                         {
-                            if(workingUnit.ActionStatus != AIUnit.UnitActionStatus.Ready)
+                            if(workingUnit.ActionStatus != ActionStatus.Normal)
                                 continue;
                             if (workingUnit.LastAICommand > 0)
                                 continue;
@@ -629,7 +629,7 @@ namespace AIWar
                     {
                         foreach (AIUnit workingUnit in workingUnitRollup.Units)
                         {
-                            if (workingUnit.ActionStatus != AIUnit.UnitActionStatus.Ready)
+                            if (workingUnit.ActionStatus != ActionStatus.Normal)
                                 continue;
                             if (workingUnit.LastAICommand > 0)
                                 continue;                                                               
@@ -699,7 +699,7 @@ namespace AIWar
                     }
                     foreach (AIUnit unit in workingUnitRollup.Units)
                     {
-                        if (unit.ActionStatus != AIUnit.UnitActionStatus.Ready)
+                        if (unit.ActionStatus != ActionStatus.Normal)
                             continue;
                         if (unit.LastAICommand > 0)
                             continue;
@@ -1184,7 +1184,7 @@ namespace AIWar
 
                     foreach (AIUnit workingUnit in workingUnitRollup.Units)
                     {
-                        if (workingUnit.ActionStatus != AIUnit.UnitActionStatus.Ready)
+                        if (workingUnit.ActionStatus != ActionStatus.Normal)
                             continue;
                         if (workingUnit.LastAICommand >= AILoop.Instance.LastAICommand
                             && workingUnit.LastAICommand > 0)
@@ -1209,7 +1209,7 @@ namespace AIWar
                                 continue;
                         }
                         if (!workingUnit.UnitType.AIWaitsForOtherShips
-                            || workingUnit.ActionStatus != AIUnit.UnitActionStatus.Ready)
+                            || workingUnit.ActionStatus != ActionStatus.Normal)
                         {
                             if (!Mat.IsPointEmpty(workingUnit.WaitPoint))
                                 SetWaitPoint(workingUnit, new Point(0, 0));
@@ -1301,7 +1301,7 @@ namespace AIWar
                             && workingUnitRollup.ShipTypeCounts[workingUnit.Type] >= 2)
                         {
                             upgradeType = workingPlayer.UpgradeType(workingUnit.Type);
-                            if (upgradeType != ForegroundObjectType.InvalidForegroundObject)
+                            if (upgradeType != ForegroundObjectType.None)
                             {
                                 success = false;
                                 foreach (AIUnit secondUnit in workingUnitRollup.ExtendedMobileMilitary)
@@ -1382,7 +1382,7 @@ namespace AIWar
                 }
                 foreach (AIUnit u in workingUnitRollup.Units)
                 {
-                    if (u.ActionStatus != AIUnit.UnitActionStatus.Ready)
+                    if (u.ActionStatus != ActionStatus.Normal)
                         continue;
                     if (u.LastAICommand >= AILoop.Instance.LastAICommand)
                         continue;

@@ -307,7 +307,7 @@ namespace AIWar
                 return;
 
             int playerNumber = unitData.PlayerNumber;
-            if (PlayerNumber != playerNumber || Type == ForegroundObjectType.Unknown)
+            if (PlayerNumber != playerNumber || Type == ForegroundObjectType.None)
             {
                 PlayerNumber = playerNumber;
                 Type = unitData.Type;

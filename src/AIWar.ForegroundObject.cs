@@ -26,7 +26,7 @@ namespace AIWar
 						{
 							if (object.ReferenceEquals(CurrentPlanet, GameForm.Instance.CurrentPlanet))
 							{
-								if (Player.AreSameTeam(PlayerNumber, GameForm.Instance.LocalPlayerNumber) || (CloakingLevel == CloakingLevel.None && GameForm.Instance.currentVis == ModularVision.None))
+								if (Player.AreSameTeam(PlayerNumber, GameForm.Instance.LocalPlayerNumber) || (CloakingLevel == CloakingLevel.None && GameForm.Instance.currentVis == FoWVisibilityType.Normal))
 								{
 									FInt healthPercentage = (FInt)Health / (FInt)UnitData.MaxHealth;
 									if (healthPercentage < 0)
@@ -977,7 +977,7 @@ namespace AIWar
 								{
 									ClearCommandsOfType(UnitCommandType.Wormhole);
 									wormholewaypoint = false;
-									if (Player != null && Player.Type == PlayerType.AI && ActionStatus == ActionStatus.None)
+									if (Player != null && Player.Type == PlayerType.AI && ActionStatus == ActionStatus.Normal)
 									{
 										if (IsPlayerUnit)
 										{
@@ -1117,7 +1117,7 @@ namespace AIWar
 																								{
 																									int origHealth = fgo.Health;
 																									fgo.Health -= enemyMine.Health;
-																									KillTargetFromShotHit(enemyMine, origHealth, fgo);
+																									KillTargetFromShotHit(enemyMine, origHealth, fgo, false);
 																								}
 																								break;
 																						}

@@ -140,7 +140,7 @@ namespace AIWar
         public static void UpdateIconGroups(List<ForegroundObject>[] fgObjects)
         {
             List<IconGroup> ListForIconThisUnit = null;
-            if (GameForm.Instance.currentVis != FoWVisibilityType.None)
+            if (GameForm.Instance.currentVis != FoWVisibilityType.Normal)
             {
                 return;
             }
@@ -240,7 +240,7 @@ namespace AIWar
 
         public static void GetSelectionCountsByAllegiance(bool selectionRectangleCheck)
         {
-            if (GameForm.Instance.currentVis != FoWVisibilityType.None)
+            if (GameForm.Instance.currentVis != FoWVisibilityType.Normal)
             {
                 return;
             }
@@ -366,7 +366,7 @@ namespace AIWar
 
         public static void RenderIconGroups(Direct3DRenderer R)
         {
-            if (GameForm.Instance.currentVis != FoWVisibilityType.None)
+            if (GameForm.Instance.currentVis != FoWVisibilityType.Normal)
             {
                 return;
             }
@@ -411,7 +411,7 @@ namespace AIWar
 
         public static void RenderIconGroupHealthBars(Direct3DRenderer R)
         {
-            if (GameForm.Instance.currentVis != FoWVisibilityType.None)
+            if (GameForm.Instance.currentVis != FoWVisibilityType.Normal)
             {
                 return;
             }

@@ -306,7 +306,7 @@ namespace AIWar {
 
         public static ForegroundObject ObjectCollidesWithList(Point CenterPoint, int ObjectRadius, List<ForegroundObject> List,
               bool ListMustBeImmobile, ForegroundObjectType OverridingType, int OverridingRadius, int ForPlayer,
-              ForegroundObjectType CollidingType, int CollisionPriority, bool UseApproxRange) {
+              ForegroundObjectType CollidingType, int CollisionPriority, bool UseApproxRange = false) {
             bool allied = false;
             int fastApproxRange = 0;
             int CombinedRadii = 0;

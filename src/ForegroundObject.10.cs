@@ -771,7 +771,7 @@ namespace AIWar
             }
 
             if (IsPlayerUnit && !Player.AreSameTeam(PlayerNumber, GameForm.Instance.LocalPlayerNumber)
-                && (this.CloakingLevel == CloakingLevel.Full || GameForm.Instance.currentVis != VisionType.Direct))
+                && (this.CloakingLevel == CloakingLevel.Full || GameForm.Instance.currentVis != FoWVisibilityType.Normal))
             {
                 CursorIsOver = false;
                 return;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Drawing;
-using SlimDX.DirectInput;
 
 namespace AIWar
 {
@@ -176,7 +175,7 @@ namespace AIWar
 
 						#region Draw debug data: Ship action or ship info
 						if (Player.AreSameTeam(PlayerNumber, GameForm.Instance.LocalPlayerNumber) &&
-							(ActionStatus == ActionStatus.None))
+							(ActionStatus == ActionStatus.Normal))
 						{
 							var degraded = 0;
 							if (playerNumber == GameForm.Instance.LocalPlayerNumber && 
@@ -434,7 +433,7 @@ namespace AIWar
 				AddStateStringValue(Builder, startingBuilderLength, "06", "");
 			if (BuildPointsGathered > Mat.Zero)
 				AddStateStringValue(Builder, startingBuilderLength, "07", BuildPointsGathered.RawValue);
-			if (nextBuildType != ForegroundObjectType.Unspecified)
+			if (nextBuildType != ForegroundObjectType.None)
 				AddStateStringValue(Builder, startingBuilderLength, "08", (int)nextBuildType);
 			if (isBuyQueueEnabled == false)
 				AddStateStringValue(Builder, startingBuilderLength, "09", "");
@@ -575,9 +574,9 @@ namespace AIWar
 				AddStateStringValues(Builder, startingBuilderLength, "33", WaitPoint.X, WaitPoint.Y);
 			if (NextBuildFGObjectNumber > 0)
 				AddStateStringValue(Builder, startingBuilderLength, "34", NextBuildFGObjectNumber);
-			if (PreferredTargetType != ForegroundObjectType.Unspecified)
+			if (PreferredTargetType != ForegroundObjectType.None)
 				AddStateStringValue(Builder, startingBuilderLength, "35", (int)PreferredTargetType);
-			if (ActionStatus != ActionStatus.None)
+			if (ActionStatus != ActionStatus.Normal)
 				AddStateStringValue(Builder, startingBuilderLength, "36", (int)ActionStatus);
 			if (ToBeRegeneratedOnAnotherPlanet)
 				AddStateStringValue(Builder, startingBuilderLength, "37", "");

@@ -506,7 +506,7 @@ namespace AIWar
 			get
 			{
 				if (this.UnitData.IsColdStorageOnlyWhenGuard && this.GuardingObject == null) { return false; }
-				if (this.UnitData.CanBePutInColdStorage == false || this.IsSpecialForces == true || this.Health < this.UnitData.MaxHealth || this.EngineDamage > 0 || this.Player == null || this.Player.Type != PlayerType.AI || this.ToBeRemoved == true || this.IsSelfBuilding == true || this.ActionStatus != ActionStatus.None || this.RechargeCount > 0 || Mat.IsPointEmpty(this.DestinationPoint) == false || ( this.CurrentCommands != null && this.CurrentCommands.Count > 0 ) ) { return false; }
+				if (this.UnitData.CanBePutInColdStorage == false || this.IsSpecialForces == true || this.Health < this.UnitData.MaxHealth || this.EngineDamage > 0 || this.Player == null || this.Player.Type != PlayerType.AI || this.ToBeRemoved == true || this.IsSelfBuilding == true || this.ActionStatus != ActionStatus.Normal || this.RechargeCount > 0 || Mat.IsPointEmpty(this.DestinationPoint) == false || ( this.CurrentCommands != null && this.CurrentCommands.Count > 0 ) ) { return false; }
 				if (this.UnitData.AttackPower > 0 && this.UnitData.MoveSpeed > 0 && this.GuardingObject == null && !this.UnitData.IsPlanetaryRoamer) { return false; }
 				if (this.CoordinatingShip != null) { return false; }
 				return true;

@@ -758,7 +758,7 @@ namespace AIWar
         }
         void AddExplosion(int X, int Y, bool IsHalfSize, FInt DrawScale)
         {
-            ForegroundObject newObj = DatabaseContent.GetNewReusableObject(X, Y, CurrentPlanet, IsHalfSize ? ForegroundObjectType.ExplosionHalf : UnitData != null ? UnitData.SelfExplosionType : ForegroundObjectType.ExplosionFinal);
+            ForegroundObject newObj = DatabaseContent.GetNewReusableObject(X, Y, CurrentPlanet, IsHalfSize ? ForegroundObjectType.ExplosionSmall : UnitData != null ? UnitData.SelfExplosionType : ForegroundObjectType.ExplosionLarge);
             newObj.DrawScale = DrawScale;
             newObj.Rotation = Mat.DegreesToRadiansF((FInt)Configuration.PermanentRandom.Next(0, 360));
         }

@@ -1,4 +1,3 @@
-using AIWar.GameLogic;
 using System.Drawing;
 
 
@@ -27,7 +26,7 @@ namespace AIWar
             int shift_y;
             shift_y = (Configuration.PermanentRandom.Next(0, offsetRadius) * Mat.Sin(angle)).IntValue;
             ForegroundObject explosionObject;
-            explosionObject = DatabaseContent.GetNewReusableObject(LocationCenter.X + shift_x, LocationCenter.Y + shift_y, CurrentPlanet, UseHeavy ? ForegroundObjectType.GVirusDeployHeavy : ForegroundObjectType.GVirusDeployLight);
+            explosionObject = DatabaseContent.GetNewReusableObject(LocationCenter.X + shift_x, LocationCenter.Y + shift_y, CurrentPlanet, UseHeavy ? ForegroundObjectType.DamageSmokeHeavy : ForegroundObjectType.DamageSmokeLight);
             explosionObject.Rotation = Mat.DegreesToRadiansF((FInt)Configuration.PermanentRandom.Next(0, 360));
             if (this.IsMoving)
                 explosionObject.FadeInAmount = 255;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using SlimDX.Direct3D9;
-using ZedGraph;
 using System.IO;
 
 namespace AIWar { 
@@ -24,7 +23,7 @@ namespace AIWar {
             }
         }
 
-        bool freeRoam = IsFreeRoaming && this.ActionStatus == ActionStatus.None && Player.GetUnitTypeCount(ForegroundObjectType.ControlNodeFRDLimitedTo80000) > 0;
+        bool freeRoam = IsFreeRoaming && this.ActionStatus == ActionStatus.Normal && Player.GetUnitTypeCount(ForegroundObjectType.ControlNodeFRDLimitedTo80000) > 0;
         bool doInitFirst = false;
 
         #region Engineer AI
@@ -414,7 +413,7 @@ namespace AIWar {
                     int maxdist = UnitData.TachyonBeamRange;
                     doInitFirst = true;
                     foreach (ForegroundObject blockerR in units)
-                        if (blockerR.Health > 0 && !blockerR.ToBeRemoved && blockerR.CloakingLevel != CloakingLevel.Visible && !blockerR.UnitData.IsImmuneToTachyonBeams && blockerR.CloakingBoostedCount <= 0 && blockerR.ProtectingForceField == null)
+                        if (blockerR.Health > 0 && !blockerR.ToBeRemoved && blockerR.CloakingLevel != CloakingLevel.None && !blockerR.UnitData.IsImmuneToTachyonBeams && blockerR.CloakingBoostedCount <= 0 && blockerR.ProtectingForceField == null)
                             if (Mat.ApproxDistanceBetweenPointsFast(LocationCenter, blockerR.LocationCenter) <= maxdist)
                             {
                                 TachyonBeamObjects.Add(blockerR);

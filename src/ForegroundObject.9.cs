@@ -5,7 +5,6 @@ using SlimDX.Direct3D9;
 using System.Drawing;
 
 using System.Windows.Forms;
-using Lidgren.Network;
 
 namespace AIWar
 {
@@ -208,7 +207,7 @@ namespace AIWar
             if (FailedToFindAttackTarget && UnitData.PatrolsAtRandomWhenNoTargets && Player != null)
             {
                 // Hang out in the area while bored
-                if (Player.Type == PlayerType.AI || ActionStatus != ActionStatus.Default)
+                if (Player.Type == PlayerType.AI || ActionStatus != ActionStatus.Normal)
                 {
                     if (Mat.IsPointEmpty(DestinationPoint))
                     {
@@ -663,7 +662,7 @@ namespace AIWar
             }
 
             // Preferred Target Type
-            if (PreferredTargetType != ForegroundObjectType.none)
+            if (PreferredTargetType != ForegroundObjectType.None)
             {
                 if (s1.Type == PreferredTargetType && s2.Type != PreferredTargetType)
                     return -1;

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Collections.Generic;
 using System.Drawing.Drawing2D;
 using Color = System.Drawing.Color;
-using SlimDX.Direct3D11;
 
 namespace AIWar
 {

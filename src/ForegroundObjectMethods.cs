@@ -37,7 +37,7 @@ namespace AIWar
             if (this.GameSecondOfLast_CheckIfIShouldStopChasing >= GameForm.Instance.GameSecond) { return; }
             this.GameSecondOfLast_CheckIfIShouldStopChasing = GameForm.Instance.GameSecond;
             #region Checks
-            if ((this.Player.Type == PlayerType.AI) || (this.ActionStatus != ActionStatus.Player)) { return; }
+            if ((this.Player.Type == PlayerType.AI) || (this.ActionStatus != ActionStatus.Normal)) { return; }
 
             bool IsDefinitelyIgnoreable = false;
             if (!IsDefinitelyIgnoreable && Mat.IsPointEmpty(this.DestinationPoint)) { IsDefinitelyIgnoreable = true; }
@@ -172,7 +172,7 @@ namespace AIWar
                             int Distance = Mat.ApproxDistanceBetweenPointsFast(this.LocationCenter, this.ObjectToKill.LocationCenter);
                             if (this.ObjectToKill.IsPlayerUnit && this.ObjectToKill.UnitData.UsesTeleportation && Distance > this.UnitData.AttackRange)
                             {
-                                if (!this.IsFreeRoaming || (this.Player != null && (this.Player.Type == PlayerType.AI || this.ActionStatus != ActionStatus.Player)))
+                                if (!this.IsFreeRoaming || (this.Player != null && (this.Player.Type == PlayerType.AI || this.ActionStatus != ActionStatus.Normal)))
                                 {
                                     #region Don't teleport
                                     bool GroupNonTeleporter = false;

@@ -239,13 +239,13 @@ namespace AIWar
             if (ShipType == ShipType.Unknown)
                 throw new Exception("ShipType not set for " + Type);
 
-            if (SimulationType == ForegroundObjectType.Unknown)
+            if (SimulationType == ForegroundObjectType.None)
                 SimulationType = Type;
 
-            if (LoadedDescriptionType == ForegroundObjectType.Unknown)
+            if (LoadedDescriptionType == ForegroundObjectType.None)
                 LoadedDescriptionType = Type;
 
-            if (LoadedNameType == ForegroundObjectType.Unknown)
+            if (LoadedNameType == ForegroundObjectType.None)
                 LoadedNameType = Type;
 
 
@@ -290,7 +290,7 @@ namespace AIWar
                     WaveName = Language.CurrentShips.GetValue(LoadedDescriptionType + "_Wave");
                 }
 
-                if (NameAddendumTextType != ForegroundObjectType.Unknown)
+                if (NameAddendumTextType != ForegroundObjectType.None)
                 {
                     TypeName = Language.CurrentShips.GetValue(NameAddendumTextType + "_Full") + TypeName;
                     ShortName += Language.CurrentShips.GetValue(NameAddendumTextType + "_Short");
@@ -978,7 +978,7 @@ namespace AIWar
                     SetAttackBonus(ShipType.Raid_Starship, FInt.FromParts(0, 200));
                 }
             }
-            if (DropsOnDeath != ForegroundObjectType.Unknown)
+            if (DropsOnDeath != ForegroundObjectType.None)
                 IsImmuneToReclamation = true;
 
             if (LoneUnitRadius >= 256 || ShipType == ShipType.Force_Field)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
-using Lidgren.Network;
 using SlimDX;
 using SlimDX.Direct3D9;
 using Kjs.AppLife.Update.Controller;

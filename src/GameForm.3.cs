@@ -420,7 +420,7 @@ namespace AIWar
 			if (attackTarget == null)
 				return;
 
-			if (attackTarget.UnitData.PlayerAutoTargetLevel != PlayerAutoTargetLevel.Never) 
+			if (attackTarget.UnitData.PlayerAutoTargetLevel != PlayerAutoTargetLevel.Normal) 
 				if (attackTarget.UnitData.PlayerAutoTargetLevel == PlayerAutoTargetLevel.None && !DirectInputWrapper.keysDownPrior.ContainsKey(Keys.X)) 
 					if (CurrentPlanet.ControllingPlayer < 0 || CurrentPlanet.ControllingPlayer >= 8) { PlaySound("Buzz", SoundType.Interface); return; }
 

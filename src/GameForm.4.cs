@@ -8,9 +8,7 @@ using System.Threading;
 using System.Drawing.Imaging;
 using SlimDX;
 using SlimDX.Direct3D9;
-using Lidgren.Network;
 using Kjs.AppLife.Update.Controller;
-using ZedGraph;
 
 namespace AIWar
 {

@@ -4,11 +4,8 @@ using System.Windows.Forms;
 using System.Net.Sockets;
 using System.Security.Principal;
 using SlimDX.Direct3D9;
-using SlimDX.Direct3D10;
-using SlimDX.DirectInput;
 using SlimDX;
 using Device = SlimDX.Direct3D9.Device;
-using Buffer = SlimDX.Direct3D10.Buffer;
 
 namespace AIWar
 {

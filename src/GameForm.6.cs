@@ -234,10 +234,10 @@ namespace AIWar
                         continue;
                     pToRandomize.Add(p);
                 }
-                Configuration.Randomize<Planet>(pToRandomize, subsubrnd);
-                Configuration.Randomize<Planet>(pToRandomize, subsubrnd);
-                Configuration.Randomize<Planet>(pToRandomize, subsubrnd);
-                Configuration.Randomize<Planet>(pToRandomize, subsubrnd);
+                Configuration.Randomize(pToRandomize, subsubrnd);
+                Configuration.Randomize(pToRandomize, subsubrnd);
+                Configuration.Randomize(pToRandomize, subsubrnd);
+                Configuration.Randomize(pToRandomize, subsubrnd);
 
                 int style = subsubrnd.Next(1, 14000000);
 

@@ -12,7 +12,6 @@ using Microsoft.Win32;
 using SlimDX;
 using SlimDX.Direct3D9;
 using System.Drawing.Text;
-using Kjs.AppLife.Update;
 namespace AIWar
 {
     public partial class GameForm : Form
@@ -29,7 +28,7 @@ namespace AIWar
                         currentMusic = null;
                     }
                 }
-                else if (RunStatus == RunStatus.Loading)
+                else if (RunStatus == RunStatus.GameStart)
                 {
                     if (currentMusic != null)
                     {
@@ -202,7 +201,7 @@ namespace AIWar
                 }
                 Steamworks.PerCycleCheck();
 
-                if (RunStatus == RunStatus.Loading)
+                if (RunStatus == RunStatus.GameStart)
                 {
                     int distance = 280;
                     int y, x;
@@ -591,7 +590,7 @@ namespace AIWar
 
                             foreach (Planet p in planets)
                             {
-                                if (Options.FowType == FowType.PlanetReveal)
+                                if (Options.FowType == FogOfWarType.None)
                                 {
                                     p.LastScoutedGameSecond = Instance.GameSecond;
                                 }
@@ -1083,7 +1082,7 @@ namespace AIWar
                                         if (fg.Player.Type == PlayerType.AI ||
                                             (fg.ActionStatus == ActionStatus.MinorFaction &&
                                              (fg.UnitData.MinorFactionStance == MinorFactionStance.AIAlly ||
-                                              fg.UnitData.MinorFactionStance == MinorFactionStance.AIAllyDefend)))
+                                              fg.UnitData.MinorFactionStance == MinorFactionStance.AIAlly)))
                                         {
                                             if (fg.IsPlayerUnit && fg.UnitData.IsDangerousShip)
                                             {
@@ -1706,7 +1705,7 @@ namespace AIWar
                                                 }
                                                 ServerNextGameSpeedOffset = 0;
                                             }
-                                            NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.Server_NextTurnStarting, (turn) + "|" + (NextServerGameSecond) + "|" + (originalTurn) + "|" + serverCommandsString + "|" + (this.RunStatus == RunStatus.Running || !this.GameSettings.UseTBSFriendlyPause) + "|" + (4 + AddedNetworkCycles) + "|" + (effectiveGameSpeed) + "|" + (AddedNetworkCycles));
+                                            NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.C_TurnTimer, (turn) + "|" + (NextServerGameSecond) + "|" + (originalTurn) + "|" + serverCommandsString + "|" + (this.RunStatus == RunStatus.Running || !this.GameSettings.UseTBSFriendlyPause) + "|" + (4 + AddedNetworkCycles) + "|" + (effectiveGameSpeed) + "|" + (AddedNetworkCycles));
 
                                             int totalScore = 0;
                                             int playerCount = 0;

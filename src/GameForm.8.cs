@@ -8,7 +8,6 @@ using System.Text;
 using System.Windows.Forms;
 using AIWar.Windows;
 using Kjs.AppLife.Update.Controller;
-using Lidgren.Network;
 
 namespace AIWar
     {

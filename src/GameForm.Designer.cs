@@ -7,7 +7,6 @@ namespace AIWar {
     using System.IO;
     using SlimDX;
     using SlimDX.Direct3D9;
-    using SlimDX.DirectInput;
     using SlimDX.DirectSound;
     public partial class GameForm : Form {
         private void LoadImageWithBorder(String ImageName, int SizeWidthHeight) {
@@ -522,7 +521,7 @@ namespace AIWar {
                 fgo.IsAIRefreshNeeded = true;
             }
             if (fgo != null && fgo.Player != null && fgo.CurrentPlanet != null) {
-                if (fgo.Player.Type == PlayerType.AI || fgo.ActionStatus != ActionStatus.Active) {
+                if (fgo.Player.Type == PlayerType.AI || fgo.ActionStatus != ActionStatus.Normal) {
                     if (fgo.IsPlayerUnit && fgo.UnitData.DifficultyLevelToDefaultConfigurationListMappings != null) {
                         AddModulesForDefaultConfiguation(fgo);
                     }
@@ -577,7 +576,7 @@ namespace AIWar {
                 }
             }
 
-            obj.Health = Mat.Zero;
+            obj.Health = 0;
             obj.RemovalEventCleanup(TriggerEvents);
 
             if (obj.FGObjectNumber < 0) {

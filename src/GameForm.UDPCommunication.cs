@@ -355,7 +355,7 @@ if(SyncingFGO.IsPlayerUnit)
   {
    if(Next.IsShot)
     Next.DoShotHit();
-   RemoveFgObject(Next);
+   RemoveFgObject(Next, false);
   }
  }
  removingFG.Clear();
@@ -569,7 +569,7 @@ GameRandom = new MersenneTwister(Convert.ToInt32(RestOfData));
      VersionString+= Pair.Key;
     }
    }
-      NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.C_LobbyPlayerNumberRequest, this.GameSettings.CurrentPlayerName + "|" + GameForm.IsTrialMode + "|" + VersionString);
+      NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.S_LobbyPlayerConnecting, this.GameSettings.CurrentPlayerName + "|" + GameForm.IsTrialMode + "|" + VersionString);
       break;
     case NetworkMessageType.C_ForceDisconnect: 
        NetworkClientWrapper.Instance.ShutDown(false);
@@ -605,7 +605,7 @@ GameRandom = new MersenneTwister(Convert.ToInt32(RestOfData));
      VersionString2+= Pair.Key;
     }
    }
-      NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.C_LobbyPlayerUpdate, GameSettings.CurrentPreferredColor + "|" + GameSettings.CurrentPlayerName + "|" + GameForm.IsTrialMode + "|" + VersionString2);
+      NetworkClientWrapper.Instance.SendMessageToServer(NetworkMessageType.S_LobbyPlayerInit, GameSettings.CurrentPreferredColor + "|" + GameSettings.CurrentPlayerName + "|" + GameForm.IsTrialMode + "|" + VersionString2);
       AIWar.Windows.FindLANGames.Instance.StopDiscovery();
        this.HideAllWindows();
        AIWar.Windows.Lobby.Instance.StartDisplay(false);

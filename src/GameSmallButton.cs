@@ -422,7 +422,7 @@ namespace AIWar
 
                 case GameSmallButtonType.DisplayGalaxy:
                     GameForm.Instance.PopupListbox.StartAddingItems(Language.MMapModes, false, this);
-                    for (GalaxyDisplayMode gm = GalaxyDisplayMode.Normal; gm < GalaxyDisplayMode.Default; ++gm)
+                    for (GalaxyDisplayMode gm = GalaxyDisplayMode.Normal; gm < GalaxyDisplayMode.Length; ++gm)
                         GameForm.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.ChangeGalaxyDisplay, gm, this, Language.CurrentGalaxyDisplay.GetValue(gm.ToString())));
                     GameForm.Instance.PopupListbox.RecalculateBounds();
                     GameForm.Instance.PopupListbox.EndAddingItems(new Point(Bounds.Right + 10, Bounds.Location.Y + 20 + GameForm.Instance.PopupListbox.Bounds.Height));
@@ -438,7 +438,7 @@ namespace AIWar
 
                 case GameSmallButtonType.DisplayMinimap:
                     GameForm.Instance.PopupListbox.StartAddingItems(Language.MMinimapModes, false, this);
-                    for (MiniMapDisplayMode mm = MiniMapDisplayMode.Normal; mm < MiniMapDisplayMode.Default; ++mm)
+                    for (MiniMapDisplayMode mm = MiniMapDisplayMode.Normal; mm < MiniMapDisplayMode.Length; ++mm)
                         GameForm.Instance.PopupListbox.AddItem(new GameListboxItem(ListboxItemType.ChangeMinimapDisplay, mm, this, Language.CurrentMinimapDisplay.GetValue(mm.ToString())));
                     GameForm.Instance.PopupListbox.RecalculateBounds();
                     GameForm.Instance.PopupListbox.EndAddingItems(new Point(Bounds.Left - 10 - GameForm.Instance.PopupListbox.Bounds.Width, Bounds.Top + GameForm.Instance.PopupListbox.Bounds.Height));

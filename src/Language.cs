@@ -521,7 +521,7 @@ namespace AIWar
             HoverCrystal = Current.GetValueOnce("HoverCrystal");
 
 			//Need to preload names
-			for (GalaxyDisplayMode g = GalaxyDisplayMode.Normal; g <= GalaxyDisplayMode.NeutralHome; g++)
+			for (GalaxyDisplayMode g = GalaxyDisplayMode.Normal; g < GalaxyDisplayMode.Length; g++)
 				CurrentGalaxyDisplay.GetValue(g.ToString());
 		}
 

@@ -321,16 +321,16 @@ namespace AIWar
             
             int maxStart = 1;
 
-            Planet startPlanet = connectedTo;
+            Planet startingPositionPlanet = connectedTo;
             if (connectedTo != null)
                 connectedTo.IsValidStartingPosition = true;
-            Planet maxLinkedPlanet = startPlanet;
+            Planet maxLinkedPlanet = startingPositionPlanet;
 
-            while (maxStart < 8 && startPlanet != null)
+            while (maxStart < 8 && startingPositionPlanet != null)
             {
                 maxLinkedPlanet = null;
 
-                foreach (Planet curr in startPlanet.LinkedPlanets)
+                foreach (Planet curr in startingPositionPlanet.LinkedPlanets)
                 {
                     if (maxStart >= 8)
                         break;
@@ -362,7 +362,7 @@ namespace AIWar
                         maxStart++;
                     }
                 }
-                startPlanet = maxLinkedPlanet;
+                startingPositionPlanet = maxLinkedPlanet;
             }
 
             #region Hubs

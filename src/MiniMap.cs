@@ -253,7 +253,7 @@ namespace AIWar
 
             bool enemyCanSeeForPlayerNumber = GameForm.Instance.Options.FowType != FogOfWarType.Extra || Player.AreSameTeam(GameForm.Instance.CurrentPlanet.ControllingPlayer, localPlayerNumber) || prData.HumanAlliedScouts.Count > 0;
 
-            if (enemyCanSeeForPlayerNumber && GameForm.Instance.Options.FowType != FogOfWarType.StandardTowerScouts)
+            if (enemyCanSeeForPlayerNumber && GameForm.Instance.Options.FowType != FogOfWarType.None)
             {
                 enemyCanSeeForPlayerNumber = prData.HumanAlliedNonBlind.Count > 0;
             }

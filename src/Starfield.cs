@@ -115,7 +115,7 @@ namespace AIWar
             }
 
             NebulaImages = new Dictionary<NebulaType, GameImage[]>();
-            for (NebulaType E = NebulaType.Realistic; E < NebulaType.Count; E++)
+            for (NebulaType E = NebulaType.Realistic; E < NebulaType.Length; E++)
             {
                 SpecificImages = new GameImage[MaxNebulaIndex + 1];
                 NebulaImages[E] = SpecificImages;
@@ -646,7 +646,7 @@ namespace AIWar
             int IY = WantedBottomSide / 2;
             int X = IX + (int)System.Math.Round(Direct3DWrapper.ViewportCenterX / 2000.0);
             int Y = IY + (int)System.Math.Round(Direct3DWrapper.ViewportCenterY / 2000.0);
-            if (GameForm.Instance.RunStatus == RunStatus.Menu)
+            if (GameForm.Instance.RunStatus == RunStatus.GameStart)
             {
                 X = IX;
                 Y = IY;

@@ -1,0 +1,9 @@
+namespace AIWar
+{
+    public enum PlayerType
+    {
+        Open,
+        Player,
+        AI,
+    }
+}

@@ -1,0 +1,9 @@
+namespace AIWar
+{
+    public enum ShipDifficulty
+    {
+        Simple,
+        Normal,
+        Complex,
+    }
+}

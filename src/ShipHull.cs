@@ -1,0 +1,7 @@
+namespace AIWar
+{
+    public enum ShipHull
+    {
+        None,
+    }
+}

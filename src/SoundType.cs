@@ -1,0 +1,12 @@
+namespace AIWar
+{
+    public enum SoundType
+    {
+        Weapon,
+        Explosion,
+        Voice,
+        Interface,
+        ShipSounds,
+        Alerts,
+    }
+}

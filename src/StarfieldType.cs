@@ -1,0 +1,9 @@
+namespace AIWar
+{
+    public enum StarfieldType
+    {
+        GrayPatterns,
+        Colored,
+        Count,
+    }
+}

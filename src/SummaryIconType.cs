@@ -1,0 +1,10 @@
+namespace AIWar
+{
+    public enum SummaryIconType
+    {
+        MobileMilitary,
+        FixedMilitary,
+        MobileNonMilitary,
+        FixedNonMilitary,
+    }
+}

@@ -1,0 +1,10 @@
+namespace AIWar
+{
+    public enum TipSide
+    {
+        Top,
+        Bottom,
+        Left,
+        Right,
+    }
+}

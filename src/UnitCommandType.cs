@@ -1,0 +1,11 @@
+namespace AIWar
+{
+    public enum UnitCommandType
+    {
+        Move,
+        Attack,
+        Assist,
+        GetInTransport,
+        Wormhole,
+    }
+}
