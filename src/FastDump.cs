@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace AIWar
+{
+    public class FastDump<T> : List<T>
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace AIWar
+{
+    public class FastForegroundObjectDump : FastDump<ForegroundObject>
+    {
+    }
+}
