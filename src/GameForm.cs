@@ -186,7 +186,7 @@ namespace AIWar
         private Planet currentPlanetLobby;
         private static Comparison<ForegroundObject> ChaseTargetDistanceComparison = delegate(ForegroundObject observer, ForegroundObject possibleChasedObject) {
                 double num = 1.0;
-                if (possibleChasedObject.ObjectType == ForegroundObjectType.Ship)
+                if (possibleChasedObject.UnitData.MoveSpeed > 0)
                 {           
                     num = 2.0;
                 }

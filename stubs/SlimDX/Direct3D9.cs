@@ -321,4 +321,28 @@ namespace SlimDX.Direct3D9
             begun = false;
         }
     }
+    public enum DrawTextFormat
+    {
+        Left = 0
+    }
+
+    public class Font : IDisposable
+    {
+        System.Drawing.Font font;
+
+        public Font(Device device, System.Drawing.Font font)
+        {
+            this.font = font;
+        }
+
+        // Draws nothing, like Sprite.Draw; returns the height of the text as D3DX does.
+        public int DrawString(Sprite sprite, string text, Rectangle rect, DrawTextFormat format, Color4 color)
+        {
+            return System.Windows.Forms.TextRenderer.MeasureText(text ?? "", font).Height;
+        }
+
+        public void Dispose()
+        {
+        }
+    }
 }
