@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.Serialization;
+using System.Text;
+using AIWar;
+using Xunit;
+
+namespace AIWar.Tests
+{
+	public class ForegroundObjectTests
+	{
+		// A game with ten players (0 human, 8 AI), two planets and no window.
+		private static GameForm NewGame()
+		{
+			GameForm.IsUILess = true;
+			GameForm game = (GameForm)FormatterServices.GetUninitializedObject(typeof(GameForm));
+			GC.SuppressFinalize(game);
+			GameForm.Instance = game;
+			game.OverallShipCap = 100;
+			Language.Current = new Language("en", "strings", false);
+			Language.CurrentShips = new Language("en", "ships", false);
+			game.Options = new CurrentOptions();
+			game.GameSettings = new GameSettings();
+			game.GameSettings.DisableSound = true;
+			game.globalFgObjectsInternal = new Dictionary<int, ForegroundObject>();
+			game.players = new Player[10];
+			for (int i = 0; i < 10; i++)
+				game.players[i] = new Player(i);
+			game.players[0].Type = PlayerType.Player;
+			game.players[8].Type = PlayerType.AI;
+			game.planets = new List<Planet> { new Planet(0, 10, 10, PlanetType.Europa, 1, true), new Planet(1, 90, 10, PlanetType.Europa, 1, true) };
+			return game;
+		}
+
+		private static ForegroundObject Unit(GameForm Game, int Number, int X, int PlayerNumber, Planet Planet)
+		{
+			ForegroundObject unit = new ForegroundObject(Number, X, 0, PlayerNumber, ForegroundObjectType.Fighter, ActionStatus.Normal, true);
+			unit.SetCurrentPlanet(Planet, true, true);
+			return Game.AddFgObject(unit);
+		}
+
+		private static UnitCommand Command(UnitCommandType Type, Point Point, params object[] Data)
+		{
+			UnitCommand command = UnitCommand.Create(Type);
+			command.TargetPoint = Point;
+			if (Data.Length > 0)
+				command.Fill(Data);
+			return command;
+		}
+
+		[Fact]
+		public void UnitStateLineReadsBackAsWritten()
+		{
+			GameForm game = NewGame();
+			ForegroundObject unit = Unit(game, 7, 1000, 0, game.planets[0]);
+			unit.Health = 10;
+			unit.EngineDamage = 3;
+			unit.SetDestination(new Point(5000, -6000), true, false);
+			unit.IsAttackMoving = true;
+			unit.AttackMovePoint = new Point(5000, -6000);
+			unit.AdjustBuyQueue(ForegroundObjectType.Fighter, 2);
+			unit.ControlGroup = new ControlGroupTracker();
+			unit.ControlGroup[3] = true;
+			unit.AddCommand(Command(UnitCommandType.Wormhole, Point.Empty, 1, 2, -1), false, false);
+			unit.AddCommand(Command(UnitCommandType.Move, new Point(-300, 400)), false, false);
+			StringBuilder written = new StringBuilder();
+			unit.CreateStateString(written);
+
+			ForegroundObject read = new ForegroundObject();
+			read.ReadStateString(written.ToString().TrimEnd('\n'), ForegroundObject.FgVersionToWrite);
+
+			Assert.Equal(7, read.FGObjectNumber);
+			Assert.Same(game.planets[0], read.LoadedPlanet);
+			Assert.Equal(new[] { 10, 3 }, new[] { read.Health, read.EngineDamage });
+			Assert.Same(game.planets[1], read.LoadedUnitCommands[0].TargetPlanet);
+			read.SetCurrentPlanet(read.LoadedPlanet, false, true);
+			foreach (UnitCommand command in read.LoadedUnitCommands)
+				read.AddCommand(command, false, false);
+			StringBuilder rewritten = new StringBuilder();
+			read.CreateStateString(rewritten);
+			Assert.Equal(written.ToString(), rewritten.ToString());
+		}
+
+		[Fact]
+		public void ShotInFlightCountsUntilItLandsAndKills()
+		{
+			GameForm game = NewGame();
+			Planet planet = game.planets[0];
+			ForegroundObject attacker = Unit(game, 1, 0, 0, planet);
+			ForegroundObject target = Unit(game, 2, 500, 8, planet);
+			ForegroundObject shot = DatabaseContent.GetNewReusableObject(0, 0, planet, ForegroundObjectType.ShotBasic);
+			shot.ShotBy = attacker;
+
+			shot.SetShotObjectToKill(target, false, target.Health + 5, 0, null);
+			Assert.Equal(-5, target.HealthAfterNonSniperShots);
+			shot.DoShotHit();
+
+			Assert.True(target.ToBeRemoved && target.Health <= 0);
+			Assert.Equal(target.UnitData.KillScore, game.players[0].Score);
+			game.RemoveFgObject(shot, true);
+			Assert.Equal(target.Health, target.HealthAfterNonSniperShots);
+			game.RemoveFgObject(target, true);
+			Assert.DoesNotContain(target, planet.FgPlayerUnits);
+			Assert.DoesNotContain(target, game.players[8].AllShips);
+			Assert.Equal(0, attacker.TargetedBy); // the target had turned on its attacker
+		}
+
+		[Fact]
+		public void WormholeTransitKeepsOnlyThePathAndArrivalEndsIt()
+		{
+			GameForm game = NewGame();
+			Planet home = game.planets[0], other = game.planets[1];
+			ForegroundObject unit = Unit(game, 1, 0, 0, home);
+			ForegroundObject wormhole = DatabaseContent.GetNewReusableObject(3000, 0, home, ForegroundObjectType.Wormhole);
+			wormhole.WormholeEndpoint = other;
+			UnitCommand move = Command(UnitCommandType.Move, new Point(100, 100));
+			unit.AddCommand(Command(UnitCommandType.Wormhole, Point.Empty, 1, 2, -1), false, false);
+			unit.AddCommand(move, false, false);
+			Assert.Same(wormhole, unit.ObjectToMoveTowards);
+
+			unit.SetCurrentPlanet(other, true, true);
+			Assert.Equal(UnitCommandType.Wormhole, Assert.Single(unit.CurrentCommands).Type);
+			Assert.True(move.ToBeRemoved);
+			unit.CheckExecCommands();
+			Assert.Empty(unit.CurrentCommands);
+		}
+	}
+}
