@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using AIWar;
+using AIWar.Windows;
+using Xunit;
+
+// GameForm.Instance and the windows are one per process: tests that use them must not run at the same time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace AIWar.Tests
+{
+	public class WindowsTests
+	{
+		static GameForm game;
+
+		// The game window as the program makes it (no licence key stored: trial mode), with what GameForm_Load
+		// prepares before the start menu; GameForm_Load itself runs the main loop, so it is not called.
+		static GameForm Game()
+		{
+			if (game == null)
+			{
+				game = new GameForm();
+				game.players = new Player[Configuration.MAX_PLAYERS];
+				for (int i = 0; i < game.players.Length; i++)
+					game.players[i] = new Player(i);
+				game.planets = new List<Planet>();
+				game.JournalEntries = new List<JournalEntry>();
+				game.InboundWaves = new List<InboundWave>();
+				game.globalFgObjectsInternal = new Dictionary<int, ForegroundObject>();
+				game.PopupListbox = new GameListbox();
+				ShipTypeData.Initialize();
+				AITypeData.Initialize();
+				AIMinorFactionData.Initialize();
+				Tutorial.Initialize();
+				DatabaseContent.Update();
+			}
+			GameForm.Instance = game;
+			return game;
+		}
+
+		static void Click(Control Window, string Key)
+		{
+			Control button = Window.Controls.Cast<Control>().First(c => c.Text == Language.Current.GetValue(Key));
+			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
+		}
+
+		static int PlanetCount()
+		{
+			return game.planets.Count(p => !p.IsObstacle);
+		}
+
+		[Fact]
+		public void HostingFromTheStartMenuOpensALobbyWhoseMapsHaveThePlanetsAsked()
+		{
+			Game().GameSettings.LastNumberOfPlanets = 40;
+			game.GameSettings.LastMapStyle = MapStyle.Simple;
+			Click(StartGame.Instance, "THostGame");
+			Assert.True(game.IsGameHost);
+			Assert.Equal(PlayerType.Player, game.players[0].Type);
+			Assert.Equal(PlayerType.AI, game.players[Configuration.FIRST_AI_PLAYER_INDEX].Type);
+			Assert.Equal(40, PlanetCount());
+			Assert.Contains(game.planets, p => p.IsValidStartingPosition);
+
+			Lobby.Instance.GenerateMap(7, 60, MapStyle.Realistic_Hubs, false); // as a client told by the host
+			Assert.Equal(60, PlanetCount());
+			Assert.Equal(7, game.MapRandomSeed);
+
+			Click(Lobby.Instance, "Back");
+			Assert.Empty(game.planets);
+			Assert.False(game.IsGameHost);
+		}
+
+		[Fact]
+		public void TheLicenceWindowRefusesAMadeUpKeyAndTheGameStaysInTrialMode()
+		{
+			Game();
+			Assert.True(GameForm.IsTrialMode);
+			LicenseKey.Instance.Controls.OfType<TextBox>().Single().Text = "1-2-3-4";
+			Click(LicenseKey.Instance, "OK");
+			Assert.True(GameForm.IsTrialMode);
+			Assert.Equal("", game.GameSettings.LicenseKey);
+			Assert.Contains(LicenseKey.Instance.Controls.OfType<Label>(), l => l.Text == Language.Current.GetValue("LicenseKeyInvalid"));
+		}
+	}
+}
