@@ -121,6 +121,14 @@ namespace AIWar
                 if (IsHUDEnabled)
                 {
                     miniMap.Render(R);
+                    foreach (GameButton[] row in ButtonRows)
+                    {
+                        foreach (GameButton button in row)
+                        {
+                            if (button != null)
+                                button.Render(R);
+                        }
+                    }
                     foreach (GameSmallButton button in SmallButtons)
                     {
                         button.Render(R, true);

@@ -9,8 +9,8 @@ namespace AIWar.Windows
 	/// </summary>
 	public class Settings : MenuWindow
 	{
-		public static Settings Instance = new Settings();
 		static readonly string[] VolumeKeys = { "VolumeMusic", "VolumeInterface", "VolumeWeapon", "VolumeExplosion", "VolumeVoice", "VolumeShipSounds", "VolumeAlerts" };
+		public static Settings Instance = new Settings();
 		CheckBox chkDisableSound, chkDisableMusic, chkKeepAutosaves, chkCheckForUpdates;
 		NumericUpDown[] numVolumes = new NumericUpDown[VolumeKeys.Length];
 		NumericUpDown numAutosaveInterval, numNetworkPort;
