@@ -74,6 +74,7 @@ namespace AIWar
 				else
 					filename = AppDomain.CurrentDomain.BaseDirectory + @"\Expansions\" + ExpansionNumber + @"\Language\" + LanguageName + @"\" + ExpansionNumber + LanguageFile + ".xml";
 			}
+			filename = filename.Replace('\\', Path.DirectorySeparatorChar);
 			if (!File.Exists(filename))
 			{
 				if (ExpansionNumber <= 0 && !Trans)
