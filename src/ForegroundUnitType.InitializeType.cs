@@ -84,7 +84,7 @@ namespace AIWar
 		{
 			string name = Type.ToString();
 			if (Type == F.None || Type == F.Length || Type == F.Shield || Type == F.EnergyCapsule || Type == F.CrystalDeposit ||
-				Type == F.Wormhole || Type == F.WormholeActive || name.StartsWith("Shot") || name.StartsWith("Explosion") ||
+				Type == F.Wormhole || Type == F.WormholeActive || Type == F.PlanetCrusher || name.StartsWith("Shot") || name.StartsWith("Explosion") ||
 				name.StartsWith("DamageSmoke") || name.StartsWith("Debris") || name.StartsWith("Junk") || name.StartsWith("Rock"))
 			{
 				IsInitialized = false;
@@ -880,7 +880,7 @@ namespace AIWar
 					SetStats(ShipType.Resource, 100000, 0, 0, 40, 0, 0, 0, F.ShotBasic, 128);
 					IsInvincible = true;
 					break;
-				case F.OmegaDrive: case F.PlanetCrusher:
+				case F.OmegaDrive:
 					ShipLevel = 0;
 					SetStats(ShipType.Doomsday, 1000000, 0, 0, 40, 0, 0, 0, F.ShotBasic, 64);
 					IsImmuneToReclamation = true;

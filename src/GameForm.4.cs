@@ -114,10 +114,10 @@ namespace AIWar
                 Windows.Splash.Instance.SetLabelStatus(Language.Current.GetValue("Start_Sounds"));
                 sounds = new Dictionary<string, GameSoundGroup>();
                 DirectSoundWrapper.Initialize(this);
-                string[] SoundFiles = Directory.GetFiles(@"Sounds\", "*.ogg");
+                string[] SoundFiles = Directory.GetFiles(@"Sounds\".Replace('\\', Path.DirectorySeparatorChar), "*.ogg");
                 foreach (string soundFile in SoundFiles)
                 {
-                    sounds[Path.GetFileNameWithoutExtension(soundFile)] = new GameSoundGroup(soundFile);
+                    sounds[Path.GetFileNameWithoutExtension(soundFile)] = new GameSoundGroup(soundFile.Replace(Path.DirectorySeparatorChar, '\\'));
                 }
                 VoiceCommands.Intialize();
 
@@ -126,7 +126,7 @@ namespace AIWar
                 musicList = new List<string>();
                 musicRemainingList = new List<string>();
                 {
-                    var files = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + "\\Music\\Ingame", "*.ogg");
+                    var files = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + "\\Music\\Ingame".Replace('\\', Path.DirectorySeparatorChar), "*.ogg");
                     foreach (string file in files)
                     {
                         musicList.Add(file);

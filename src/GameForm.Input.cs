@@ -39,6 +39,15 @@ namespace AIWar
             ResumeLayout(false);
         }
 
+        /// <summary>
+        /// GameForm_Load runs the game's main loop and never returns, so it starts once the window is shown
+        /// (otherwise Mono only maps the window after Load returns).
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            BeginInvoke(new Action(() => base.OnLoad(e)));
+        }
+
         private bool IsInGame
         {
             get

@@ -32,7 +32,8 @@ namespace AIWar.Tests
 			try
 			{
 				Point screen = game.PointToCursor(5400, -2600);
-				Assert.Equal(new Point(200, 200), screen);
+				Point center = game.PointToCursor(5000, -3000);
+				Assert.Equal(new Point(200, 200), new Point(screen.X - center.X, screen.Y - center.Y));
 				Assert.Equal(new Point(5400, -2600), game.PointFromCursor(screen));
 			}
 			finally

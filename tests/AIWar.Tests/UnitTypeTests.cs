@@ -50,7 +50,7 @@ namespace AIWar.Tests
 			Assert.Equal(ForegroundObjectType.TurretRemains, types[ForegroundObjectType.Turret].DropsOnDeath);
 			Assert.Equal(ForegroundObjectType.Turret, types[ForegroundObjectType.TurretRemains].RebuildsInto);
 			Assert.False(types.ContainsKey(ForegroundObjectType.ShotBasic) || types.ContainsKey(ForegroundObjectType.Wormhole));
-			Assert.Equal(617 - 104, types.Count); // all but the shots, explosions, smoke, debris, junk, rocks, resources and wormholes
+			Assert.Equal(617 - 105, types.Count); // all but the shots, explosions, smoke, debris, junk, rocks, resources, wormholes and the planet crusher
 		}
 
 		[Fact]

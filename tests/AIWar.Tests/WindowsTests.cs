@@ -16,12 +16,23 @@ namespace AIWar.Tests
 	{
 		static GameForm game;
 
+		// Mono runs the windows' static initializers when it compiles a test method, so the game is made before that.
+		public WindowsTests()
+		{
+			Game();
+		}
+
 		// The game window as the program makes it (no licence key stored: trial mode), with what GameForm_Load
 		// prepares before the start menu; GameForm_Load itself runs the main loop, so it is not called.
 		static GameForm Game()
 		{
+			GameForm.IsUILess = false;
 			if (game == null)
 			{
+				// Mono's test domain has no separator at the end of its base directory; the game's paths expect one.
+				AppDomainSetup setup = (AppDomainSetup)typeof(AppDomain).GetProperty("SetupInformationNoCopy", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppDomain.CurrentDomain);
+				if (!setup.ApplicationBase.EndsWith("/"))
+					setup.ApplicationBase += "/";
 				game = new GameForm();
 				game.players = new Player[Configuration.MAX_PLAYERS];
 				for (int i = 0; i < game.players.Length; i++)
@@ -31,10 +42,13 @@ namespace AIWar.Tests
 				game.InboundWaves = new List<InboundWave>();
 				game.globalFgObjectsInternal = new Dictionary<int, ForegroundObject>();
 				game.PopupListbox = new GameListbox();
+				typeof(GameForm).GetField("gameImages", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game, new Dictionary<string, GameImage>());
+				typeof(GameForm).GetMethod("LoadImages", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game, null);
 				ShipTypeData.Initialize();
 				AITypeData.Initialize();
 				AIMinorFactionData.Initialize();
 				Tutorial.Initialize();
+				VoiceCommands.Intialize();
 				DatabaseContent.Update();
 			}
 			GameForm.Instance = game;
