@@ -664,11 +664,11 @@ namespace AIWar.Windows
 			GameLoading.Instance.SetStatusAndDoEvents(Language.Current.GetValue("HostGenerating"));
 			form.Options.SetStartingData();
 			SetUpHomePlanets();
+			form.GameRandom = new MersenneTwister(LastMapSeed);
 			form.PopulateJunk(true, 1);
-			MersenneTwister random = new MersenneTwister(LastMapSeed);
 			foreach (Planet planet in form.planets)
-				if (planet.PlayerHomePlanet >= 0)
-					AIStartup.CreateStartingUnits(planet.PlayerHomePlanet, planet, random, false);
+				if (planet.ControllingPlayer >= 0)
+					AIStartup.CreateStartingUnits(planet.ControllingPlayer, planet, form.GameRandom, planet.PlayerHomePlanet >= 0);
 			form.DoFullSync(false, false, true, true, -1);
 		}
 

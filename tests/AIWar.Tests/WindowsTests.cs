@@ -42,8 +42,20 @@ namespace AIWar.Tests
 				game.InboundWaves = new List<InboundWave>();
 				game.globalFgObjectsInternal = new Dictionary<int, ForegroundObject>();
 				game.PopupListbox = new GameListbox();
+				game.ButtonRows = new List<GameButton[]>();
+				foreach (int length in new int[] { 17, 15, 20, 20, 20, 20, 20 })
+				{
+					GameButton[] row = new GameButton[length];
+					for (int i = 0; i < length; i++)
+						row[i] = new GameButton(game.ButtonRows.Count, i, GameButtonType.None);
+					game.ButtonRows.Add(row);
+				}
+				game.ButtonRow0 = game.ButtonRows[0];
 				typeof(GameForm).GetField("gameImages", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game, new Dictionary<string, GameImage>());
 				typeof(GameForm).GetMethod("LoadImages", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game, null);
+				Starfield.Initialize();
+				game.GameSettings.DisableMusic = true;
+				game.GameSettings.DisableSound = true;
 				ShipTypeData.Initialize();
 				AITypeData.Initialize();
 				AIMinorFactionData.Initialize();
@@ -52,6 +64,7 @@ namespace AIWar.Tests
 				DatabaseContent.Update();
 			}
 			GameForm.Instance = game;
+			Language.Initialize("en"); // other tests change the languages
 			return game;
 		}
 
@@ -85,6 +98,20 @@ namespace AIWar.Tests
 			Click(Lobby.Instance, "Back");
 			Assert.Empty(game.planets);
 			Assert.False(game.IsGameHost);
+		}
+
+		[Fact]
+		public void StartingTheLobbysGamePlaysIt()
+		{
+			Click(StartGame.Instance, "THostGame");
+			Click(Lobby.Instance, "LobbyStart");
+			Assert.Equal(RunStatus.Running, game.RunStatus);
+			Assert.Contains(game.players[0].AllShips, s => s.Type == ForegroundObjectType.OrbitalCommandStationHome);
+			MethodInfo cycle = typeof(GameForm).GetMethod("RunNextCycle", BindingFlags.NonPublic | BindingFlags.Instance);
+			for (int i = 0; i < 200 && game.GameSecond < 5; i++)
+				cycle.Invoke(game, new object[] { false, false });
+			Assert.True(game.GameSecond >= 5);
+			game.ShutdownGame(false, false);
 		}
 
 		[Fact]
