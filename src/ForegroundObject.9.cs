@@ -760,9 +760,9 @@ namespace AIWar
             }
             if (IsFreeRoaming)
             {
-                if (s1.WorkingRange < s2.WorkingQuadRange)
+                if (s1.WorkingQuadRange < s2.WorkingRange)
                     return -1;
-                if (s2.WorkingRange < s1.WorkingQuadRange)
+                if (s2.WorkingQuadRange < s1.WorkingRange)
                     return 1;
 
                 if (s1.WorkingDamage > s2.WorkingDamage10X)
