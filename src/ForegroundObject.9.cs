@@ -752,7 +752,7 @@ namespace AIWar
             if (IsFreeRoaming && !UnitData.UsesTeleportation)
             {
                 if (!s1.UnitData.UsesTeleportation || s1.WorkingRange <= 40000)
-                if (s2.UnitData.UsesTeleportation && s1.WorkingRange > 40000)
+                if (s2.UnitData.UsesTeleportation && s2.WorkingRange > 40000)
                     return -1;
                 if (!s2.UnitData.UsesTeleportation || s2.WorkingRange <= 40000)
                 if (s1.UnitData.UsesTeleportation && s1.WorkingRange > 40000)

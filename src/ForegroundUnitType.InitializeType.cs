@@ -592,7 +592,7 @@ namespace AIWar
 					SetPlaced(120, 0);
 					break;
 				case F.CoreCommandStation:
-					SetStats(ShipType.Command_Station_Core, 400000, 2000, 8000, 40, 0, 0, 0, F.ShotArmorPiercingMissle, 512);
+					SetStats(ShipType.Command_Station, 400000, 2000, 8000, 40, 0, 0, 0, F.ShotArmorPiercingMissle, 512);
 					EnergyUse = 0;
 					InternalRegenSecondsToTake = 300;
 					UsesShipCap = false;

@@ -663,7 +663,7 @@ namespace AIWar
 
 		public void ScrollHandling()
 		{
-			if (!this.Focused || AIWar.Windows.InGameMenu.Instance.Visible){return;}
+			if (!this.ContainsFocus || AIWar.Windows.InGameMenu.Instance.Visible){return;}
 
 			if (DirectInputWrapper.KeyDownUp){KeyScroll(0, -1);}
 			if (DirectInputWrapper.KeyDownDown){KeyScroll(0, 1);}

@@ -735,7 +735,11 @@ namespace AIWar
                 {
                 Configuration.ToggleAccessibilityShortcutKeys(true);
                 }
-            Application.Exit();
+            // closing for Application.Exit, which goes on by itself (under Mono it has no guard against being called again from here)
+            if (e.CloseReason != CloseReason.ApplicationExitCall)
+                {
+                Application.Exit();
+                }
             }
 
         public static Cursor CreateAnimatedCursor(String filename)

@@ -40,12 +40,17 @@ namespace AIWar
         }
 
         /// <summary>
-        /// GameForm_Load runs the game's main loop and never returns, so it starts once the window is shown
-        /// (otherwise Mono only maps the window after Load returns).
+        /// GameForm_Load runs the game's main loop until the window is closed, so it starts once the window is shown
+        /// (otherwise Mono only maps the window after Load returns); then the process ends (under Mono one of the loop's
+        /// DoEvents can take the quit message of Application.Exit, which would leave Application.Run waiting).
         /// </summary>
         protected override void OnLoad(EventArgs e)
         {
-            BeginInvoke(new Action(() => base.OnLoad(e)));
+            BeginInvoke(new Action(() =>
+            {
+                base.OnLoad(e);
+                Environment.Exit(0);
+            }));
         }
 
         private bool IsInGame

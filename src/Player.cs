@@ -300,7 +300,8 @@ namespace AIWar
 		private static bool IsHomeCommandStation(ForegroundObjectType Type)
 		{
 			return Type == ForegroundObjectType.OrbitalCommandStationHome || Type == ForegroundObjectType.OrbitalCommandStationHomeCore ||
-				Type == ForegroundObjectType.OrbitalCommandStationHomeCoreII || Type == ForegroundObjectType.OrbitalCommandStationHomeCoreIII;
+				Type == ForegroundObjectType.OrbitalCommandStationHomeCoreII || Type == ForegroundObjectType.OrbitalCommandStationHomeCoreIII ||
+				Type == ForegroundObjectType.CoreCommandStation;
 		}
 
 		public void AddShip(ForegroundObject Ship)

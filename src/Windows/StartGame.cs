@@ -95,7 +95,7 @@ namespace AIWar.Windows
 					results.Sort(delegate(PlayerGameResult r1, PlayerGameResult r2) { return r2.AdjustedScore.CompareTo(r1.AdjustedScore); });
 					foreach (PlayerGameResult r in results)
 						lstList.Items.Add(r.AdjustedScore.ToString("#,##0") + "   " + Language.Current.GetValue("TMapSeed") + " " + r.MapSeed
-							+ "   " + new TimeSpan(0, 0, r.TotalGameTime) + (r.IsVictory ? "   " + Language.Win : ""));
+							+ "   " + new TimeSpan(0, 0, r.TotalGameTime) + (r.IsGameOver && r.IsVictory ? "   " + Language.Win : ""));
 					break;
 				case Tip.StartGameAchievements:
 					lblList.Text = Language.Current.GetValue("TAchievements");

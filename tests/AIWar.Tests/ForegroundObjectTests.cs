@@ -125,5 +125,23 @@ namespace AIWar.Tests
 			unit.CheckExecCommands();
 			Assert.Empty(unit.CurrentCommands);
 		}
+
+		[Fact]
+		public void AFreeRoamingShipTakesTeleportersBeyondReachLastWhicheverWayTheyAreCompared()
+		{
+			GameForm game = NewGame();
+			ForegroundObject fighter = Unit(game, 1, 0, 0, game.planets[0]);
+			fighter.IsFreeRoaming = true;
+			ForegroundObject near = new ForegroundObject(2, 30000, 0, 8, ForegroundObjectType.TeleportRaider, ActionStatus.Normal, true);
+			ForegroundObject far = new ForegroundObject(3, 45000, 0, 8, ForegroundObjectType.TeleportRaider, ActionStatus.Normal, true);
+			near.WorkingRange = 30000;
+			near.WorkingQuadRange = 60000;
+			near.TargetedBy = 10; // alone this would put the near one last
+			far.WorkingRange = 45000;
+			far.WorkingQuadRange = 90000;
+
+			Assert.Equal(-1, fighter.CompareTargetsForBestToKill(near, far)); // a sort throws under Mono when the two disagree
+			Assert.Equal(1, fighter.CompareTargetsForBestToKill(far, near));
+		}
 	}
 }

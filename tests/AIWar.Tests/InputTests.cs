@@ -53,6 +53,8 @@ namespace AIWar.Tests
             game.ButtonSelectedIndex = 14;
             game.ButtonGiveIndex = 15;
             game.RunStatus = RunStatus.Running;
+            game.ShowGalaxyView = false;
+            game.InputMode = InputMode.Normal;
             game.SetCurrentPlanet(game.planets[0], false);
             Direct3DWrapper.SetZoom(Mat.One, true, true, Mat.Zero);
             Direct3DWrapper.SetViewportCenter(0, 0);
@@ -107,6 +109,39 @@ namespace AIWar.Tests
             Assert.False(outside.IsSelected);
             Assert.False(enemy.IsSelected);
             Assert.Equal(new[] { inside }, game.selectedObjs);
+        }
+
+        [Fact]
+        public void RightClickOnAnEnemyOrdersTheSelectedShipsToAttackIt()
+        {
+            GameForm game = NewGame();
+            ForegroundObject fighter = Unit(game, 7, ForegroundObjectType.Fighter, 300, 300, 0);
+            ForegroundObject enemy = Unit(game, 9, ForegroundObjectType.Fighter, 3000, 300, 8);
+            fighter.IsSelected = true;
+            game.OnSelectionChanged();
+
+            Point at = game.PointToCursor(enemy.LocationCenter);
+            Drag(game, MouseButtons.Right, at, at);
+
+            GameCommand command = Assert.Single(game.ClientRequestedCommands);
+            Assert.Equal(GameCommandType.SetAttackTarget, command.Type);
+            command.Execute();
+            Assert.Same(enemy, fighter.ObjectToKill);
+        }
+
+        [Fact]
+        public void OnTheGalaxyMapAClickOnAPlanetSetsThePriorityOfThePriorityButton()
+        {
+            GameForm game = NewGame();
+            game.ShowGalaxyView = true;
+            game.InputMode = InputMode.PlanetPriority; // as the Priority5 button leaves it
+            game.PlanetPriorityLevel = 5;
+
+            Point at = game.planets[0].GalaxyLocationCenter;
+            Drag(game, MouseButtons.Left, at, at);
+
+            Assert.Single(game.ClientRequestedCommands).Execute();
+            Assert.Equal(5, game.planets[0].PlanetPriorities[0]);
         }
 
         [Fact]

@@ -70,8 +70,12 @@ namespace AIWar.Tests
 
 		static void Click(Control Window, string Key)
 		{
-			Control button = Window.Controls.Cast<Control>().First(c => c.Text == Language.Current.GetValue(Key));
-			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
+			ClickButton(Window.Controls.Cast<Control>().First(c => c.Text == Language.Current.GetValue(Key)));
+		}
+
+		static void ClickButton(Control Button)
+		{
+			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Button, new object[] { EventArgs.Empty });
 		}
 
 		static int PlanetCount()
@@ -112,6 +116,52 @@ namespace AIWar.Tests
 				cycle.Invoke(game, new object[] { false, false });
 			Assert.True(game.GameSecond >= 5);
 			game.ShutdownGame(false, false);
+		}
+
+		[Fact]
+		public void AVolumeChangedInTheSettingsWindowIsInSettingsDatWhenItIsReadAgain()
+		{
+			Click(StartGame.Instance, "TSettings");
+			Settings.Instance.Controls.OfType<NumericUpDown>().First().Value = 42; // the music volume
+			ClickButton(Settings.Instance.Controls.OfType<MenuButton>().First()); // OK (its text depends on the language it was made in)
+			Assert.Equal(42, GameSettings.LoadFromDisk().MusicVolume);
+		}
+
+		[Fact]
+		public void ALineSentFromTheChatWindowIsAddedToThePlayersMessages()
+		{
+			Game().IsGameHost = true; // playing alone: the host's own messages come back to it
+			game.renderer = new Direct3DRenderer(null);
+			SendInGameMessage.Instance.StartDisplay();
+			SendInGameMessage.Instance.Controls.OfType<TextBox>().Single().Text = "hello";
+			ClickButton(SendInGameMessage.Instance.Controls.OfType<MenuButton>().First()); // Send
+			Assert.EndsWith(": hello", game.players[game.LocalPlayerNumber].Messages.Last().DrawnText);
+			game.renderer = null;
+			game.IsGameHost = false;
+		}
+
+		[Fact]
+		public void AProfileMadeInTheStartMenuGetsTheAchievementsAndTheResultOfItsGame()
+		{
+			Click(StartGame.Instance, "TProfiles");
+			StartGame.Instance.Controls.OfType<TextBox>().Single().Text = "Pilot";
+			Click(StartGame.Instance, "NewProfile");
+			PlayerProfile profile = game.GameSettings.CurrentProfile;
+			Assert.Equal("Pilot", profile.PlayerName);
+			Achievement.Initialize();
+
+			Click(StartGame.Instance, "THostGame");
+			Click(Lobby.Instance, "LobbyStart");
+			MethodInfo cycle = typeof(GameForm).GetMethod("RunNextCycle", BindingFlags.NonPublic | BindingFlags.Instance);
+			for (int i = 0; i < 100 && game.GameSecond < 2; i++)
+				cycle.Invoke(game, new object[] { false, false });
+			game.players[game.LocalPlayerNumber].StoredKnowledge = 50000;
+			Achievement.CheckAllIngameCompletion(); // as RunNextCycle does every 60 game seconds
+			int seed = game.MapRandomSeed;
+			game.ShutdownGame(false, false);
+
+			Assert.True(profile.CompletedAchievements.ContainsKey(AchievementType.ExtremeKSaver_Ingame_Gold));
+			Assert.True(profile.BestMapResults.ContainsKey(seed));
 		}
 
 		[Fact]

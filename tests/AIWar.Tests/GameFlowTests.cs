@@ -1,0 +1,134 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using AIWar;
+using AIWar.Windows;
+using Xunit;
+
+namespace AIWar.Tests
+{
+	// A game once it runs: save and load, autosave, pause and speed, its end, the tutorials.
+	public class GameFlowTests
+	{
+		static GameForm game;
+		static MethodInfo cycle = typeof(GameForm).GetMethod("RunNextCycle", BindingFlags.NonPublic | BindingFlags.Instance);
+
+		// The game window of WindowsTests, made before Mono compiles a test method that names a window
+		public GameFlowTests()
+		{
+			game = (GameForm)typeof(WindowsTests).GetMethod("Game", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+		}
+
+		// By the order the window adds its buttons: their texts are in the language the window was made in
+		static void Click(Control Window, int Button)
+		{
+			Control button = Window.Controls.OfType<MenuButton>().ElementAt(Button);
+			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
+		}
+
+		static void Cycles(int Count)
+		{
+			for (int i = 0; i < Count; i++)
+				cycle.Invoke(game, new object[] { false, false });
+		}
+
+		static void StartLobbyGame()
+		{
+			game.SetRunStatus(RunStatus.GameStart);
+			game.GameSettings.LastNumberOfPlanets = 20;
+			Click(StartGame.Instance, 0); // Host Game
+			Click(Lobby.Instance, 1); // Start
+			Cycles(20);
+		}
+
+		[Fact]
+		public void AGameSavedFromTheInGameMenuIsListedByTheLoadWindowAndLoadsBackAsItWas()
+		{
+			StartLobbyGame();
+			int planets = game.planets.Count, units = game.globalFgObjectsInternal.Count, second = game.GameSecond;
+			InGameMenu.Instance.Controls.OfType<TextBox>().Single().Text = "GameFlowTests";
+			Click(InGameMenu.Instance, 1); // Save Game
+			Click(InGameMenu.Instance, 3); // Quit To Menu
+			Assert.Empty(game.planets);
+
+			Click(StartGame.Instance, 1); // Load Game
+			LoadGame.Instance.Controls.OfType<ListBox>().Single().SelectedItem = "GameFlowTests";
+			Click(LoadGame.Instance, 0); // Load Game
+			Assert.Equal(RunStatus.Running, game.RunStatus);
+			Assert.Equal(planets, game.planets.Count);
+			Assert.Equal(units, game.globalFgObjectsInternal.Count);
+			Assert.Equal(second, game.GameSecond);
+			Cycles(50);
+			Assert.True(game.GameSecond > second);
+			game.ShutdownGame(false, false);
+			File.Delete(LoadGame.GetSaveFileName("GameFlowTests"));
+		}
+
+		[Fact]
+		public void OnceTheAutosaveIntervalHasPassedTheHostSavesWhereTheLoadWindowLooks()
+		{
+			string file = LoadGame.GetSaveFileName("Autosave");
+			File.Delete(file);
+			StartLobbyGame();
+			game.LastAutoSaveGameSecond = game.GameSecond - game.GameSettings.AutosaveInterval * 60;
+			Cycles(20);
+			game.ShutdownGame(false, false);
+			LoadGame.Instance.StartDisplay();
+			Assert.Contains("Autosave", LoadGame.Instance.Controls.OfType<ListBox>().Single().Items.Cast<string>());
+			File.Delete(file);
+		}
+
+		[Fact]
+		public void PPausesAndResumesAndPlusAsksTheHostForAFasterGame()
+		{
+			StartLobbyGame();
+			game.ButtonDownFirst(Keys.P);
+			Cycles(20);
+			int second = game.GameSecond;
+			Cycles(50);
+			Assert.Equal(RunStatus.Paused, game.RunStatus);
+			Assert.Equal(second, game.GameSecond);
+
+			game.ButtonDownFirst(Keys.P);
+			game.ButtonDown(Keys.Add);
+			Cycles(50);
+			Assert.Equal(RunStatus.Running, game.RunStatus);
+			Assert.Equal(2, game.GameSpeed);
+			Assert.True(game.GameSecond > second);
+			game.ShutdownGame(false, false);
+		}
+
+		[Fact]
+		public void TheGameIsWonOnceTheAIsHomeCommandStationsAreDestroyed()
+		{
+			StartLobbyGame();
+			Assert.False(game.IsGameOver);
+			foreach (Player ai in game.players.Where(p => p.Type == PlayerType.AI))
+				foreach (ForegroundObject station in ai.CommandShipsHome.ToArray())
+					station.Health = 0;
+			Cycles(20);
+			Assert.True(game.IsGameOver);
+			Assert.True(game.players[0].HasWon);
+			game.ShutdownGame(false, false);
+		}
+
+		[Fact]
+		public void TheIntermediateTutorialStartsFromTheStartMenuAndEnterMovesToItsNextStep()
+		{
+			game.SetRunStatus(RunStatus.GameStart);
+			Click(StartGame.Instance, 3); // Tutorials
+			StartGame.Instance.Controls.OfType<ListBox>().Single().SelectedIndex = 3;
+			Click(StartGame.Instance, 10); // Start Tutorial
+			Tutorial tutorial = game.CurrentTutorial;
+			Cycles(40);
+			Assert.Equal(1, tutorial.Steps[0].InternalStepNumber); // step 0 has set up the galaxy
+			Assert.True(tutorial.Steps[0].IsWaitingForEnterKey);
+			game.ButtonDownFirst(Keys.Return);
+			Assert.Equal(2, tutorial.Steps[0].InternalStepNumber);
+			Assert.False(game.IsGameOver);
+			game.ShutdownGame(false, false);
+		}
+	}
+}
