@@ -101,10 +101,11 @@ namespace SlimDX.Direct3D9
         public bool Windowed;
     }
 
-    /// <summary>Keeps its render states and transforms; clearing and presenting draw nothing.</summary>
+    /// <summary>Keeps its render states and transforms; clearing the target fills the window with the colour, nothing else is drawn.</summary>
     public class Device : IDisposable
     {
         public PresentParameters PresentParameters;
+        readonly IntPtr window;
         readonly Dictionary<RenderState, int> renderStates = new Dictionary<RenderState, int>();
         readonly Dictionary<TransformState, Matrix> transforms = new Dictionary<TransformState, Matrix>();
         bool inScene;
@@ -114,6 +115,7 @@ namespace SlimDX.Direct3D9
             if (adapter < 0 || adapter >= direct3D.Adapters.Count || controlHandle == IntPtr.Zero)
                 throw new ArgumentException("No such adapter or window.");
             PresentParameters = presentParameters;
+            window = controlHandle;
         }
 
         public void Reset(PresentParameters presentParameters)
@@ -140,9 +142,12 @@ namespace SlimDX.Direct3D9
             inScene = false;
         }
 
-        /// <summary>There is no back buffer to clear.</summary>
+        /// <summary>There is no back buffer: the window itself is cleared, so that what was drawn over it does not stay.</summary>
         public void Clear(ClearFlags flags, int color, float zdepth, int stencil)
         {
+            if ((flags & ClearFlags.Target) != 0)
+                using (Graphics g = Graphics.FromHwnd(window))
+                    g.Clear(Color.FromArgb(color));
         }
 
         public Result Present()
