@@ -871,6 +871,14 @@ namespace AIWar
             if (!IsPlayerUnit || Player == null)
                 return;
             IsAIRefreshNeeded = true;
+            if (UnitData.ExplosionsEqualsDeath && Health <= 0 && !WasKilled && CurrentRollup != null)
+            {
+                // It went off (on its target, or on the force field that set it off): it hurts every enemy whose hull is in reach
+                Explode();
+                foreach (ForegroundObject enemy in CurrentRollup.GetEnemyAutoUnitsForObject(this, false))
+                    TryHitTargetWithAreaDamage(enemy, UnitData.ExplosionRange + enemy.UnitData.LoneUnitRadius, false, false, -1);
+                TryHitTargetWithAreaDamage(ObjectThatTriggeredAreaDamage, 0, false, false, -1);
+            }
             if (!WasKilled || GameForm.Instance.IsExportingUnitRelativeChart)
                 return;
             int change = UnitData.PositiveAIProgressionOnDeath - UnitData.KillNegativeAIProgression;

@@ -257,7 +257,9 @@ namespace AIWar
 				case F.ZenithAutoBomb: case F.ZenithAutoBombII: case F.ZenithAutoBombIII: case F.ZenithAutoBombIV:
 					SetStats(ShipType.ZenithAutoBomb, 600, 3000, 100, 20, 40, 200, 150, F.ShotFlameWave, 16);
 					SetAttackBonus(ShipType.Command_Station, 2);
-					ExplosionsEqualsDeath = true;
+					ExplosionsEqualsDeath = AutoTargetsClosest = true;
+					ExplosionRange = 300;
+					TargetSeekRange = 5000;
 					break;
 				case F.GrenadeLauncher: case F.GrenadeLauncherII: case F.GrenadeLauncherIII: case F.GrenadeLauncherIV: case F.CoreGrenadeLauncher:
 					SetStats(ShipType.GrenadeLauncher, 1600, 300, 3000, 60, 26, 450, 300, F.ShotGrenade + (ShipLevel - 1), 16);
@@ -351,7 +353,9 @@ namespace AIWar
 					break;
 				case F.MarauderBuzzBomb:
 					SetStats(ShipType.Marauder, 800, 2000, 100, 20, 40, 0, 0, F.ShotFlameWave, 16);
-					ExplosionsEqualsDeath = true;
+					ExplosionsEqualsDeath = AutoTargetsClosest = true;
+					ExplosionRange = 300;
+					TargetSeekRange = 5000;
 					break;
 				case F.MarauderDaggerFrigate:
 					SetStats(ShipType.Marauder, 3000, 400, 2000, 40, 30, 0, 0, F.ShotDouble, 32);

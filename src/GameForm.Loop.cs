@@ -292,6 +292,7 @@ namespace AIWar
                     isUnitRelativeExportActive = false;
                 }
 
+                Text = UnitTypesExportedCount + " / " + UnitTypesForExportCount;
                 unitTypesForExportIndex++;
                 if (unitTypesForExportIndex >= UnitTypesToExport.Count)
                 {
@@ -305,7 +306,6 @@ namespace AIWar
                 unitRelativeExportStartGameSecond = GameSecond;
                 unitTypesForExportTimer = 0;
                 isUnitRelativeExportActive = true;
-                Text = UnitTypesExportedCount + " / " + UnitTypesForExportCount;
             }
             finally
             {
@@ -358,9 +358,11 @@ namespace AIWar
                 ForegroundUnitType attacker = DatabaseContent.UnitTypes[result.AttackerType];
                 ForegroundUnitType defender = DatabaseContent.UnitTypes[result.DefenderType];
                 RelativeStrength strength = null;
-                if (attacker.RelativeStrengths != null)
+                // Strengths are kept per ShipType (the best of its Marks), so the rank is this row's only if the kept one is this match
+                if (attacker.RelativeStrengths != null && attacker.RelativeStrengths.AgainstTypes.TryGetValue(defender.ShipType, out strength) &&
+                    (attacker.RelativeShipLevel != defender.RelativeShipLevel || strength.AttackerHealthPercentRemaining != result.AttackerHealthPercentRemaining || strength.AttackerTimeTaken != result.AttackerTimeTaken))
                 {
-                    attacker.RelativeStrengths.AgainstTypes.TryGetValue(defender.ShipType, out strength);
+                    strength = null;
                 }
                 ExcelDataRow row = table.AddRow();
                 row.AddCell(result.AttackerType.ToString(), "s21");

@@ -478,6 +478,7 @@ namespace AIWar
             {
                 NetworkClientWrapper.Instance.ShutDown(false);
                 FreezeGameLoop = false;
+                SetRunStatus(RunStatus.GameStart);
                 ClearEntireGame(true, true);
                 HideAllWindows();
                 StartGame.Instance.Show();

@@ -397,7 +397,7 @@ namespace AIWar.Windows
 
 		public void AddMessage(string Message, bool SendToAllPlayers)
 		{
-			txtChat.AppendText(Message + Environment.NewLine);
+			txtChat.AppendText(Environment.NewLine + Message); // After the welcome line (ClearEntireGame)
 			if (SendToAllPlayers && GameForm.Instance.IsGameHost)
 				GameForm.Instance.SendLobbyChat(Message, false);
 		}

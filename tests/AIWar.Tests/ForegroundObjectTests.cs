@@ -107,6 +107,24 @@ namespace AIWar.Tests
 		}
 
 		[Fact]
+		public void AnAutobombThatReachesItsTargetGoesOffAndHurtsTheEnemiesInReach()
+		{
+			GameForm game = NewGame();
+			Planet planet = game.planets[0];
+			ForegroundObject bomb = game.AddFgObject(new ForegroundObject(1, 0, 0, 0, ForegroundObjectType.ZenithAutoBomb, ActionStatus.Normal, true));
+			bomb.SetCurrentPlanet(planet, true, true);
+			ForegroundObject target = Unit(game, 2, 100, 8, planet), far = Unit(game, 3, 5000, 8, planet);
+			planet.Units[0].Recalculate();
+			bomb.SetObjectToKill(target, false, "test", true);
+
+			bomb.MovePlayerUnit(false);
+
+			Assert.True(bomb.ToBeRemoved);
+			Assert.Equal(target.UnitData.MaxHealth - target.GetAttackPowerAgainstThis(bomb), target.Health);
+			Assert.Equal(far.UnitData.MaxHealth, far.Health);
+		}
+
+		[Fact]
 		public void WormholeTransitKeepsOnlyThePathAndArrivalEndsIt()
 		{
 			GameForm game = NewGame();

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -101,6 +102,19 @@ namespace AIWar.Tests
 		}
 
 		[Fact]
+		public void TheHostsCombatStyleButtonAnsweredYesMakesTheGameFastAndDangerous()
+		{
+			StartLobbyGame();
+			game.renderer = new Direct3DRenderer(null);
+			new GameSmallButton(0, 0, GameSmallButtonType.CombatStyle, game.renderer, GameSmallButtonSize.Normal).IsClicked(new Point(1, 1), true, true); // as the HUD makes it
+			game.ButtonDownFirst(Keys.Y);
+			Cycles(20);
+			Assert.Equal(CombatStyle.FastAndDangerous, game.Options.CurrentCombatStyle);
+			game.renderer = null;
+			game.ShutdownGame(false, false);
+		}
+
+		[Fact]
 		public void TheGameIsWonOnceTheAIsHomeCommandStationsAreDestroyed()
 		{
 			StartLobbyGame();
@@ -112,6 +126,33 @@ namespace AIWar.Tests
 			Assert.True(game.IsGameOver);
 			Assert.True(game.players[0].HasWon);
 			game.ShutdownGame(false, false);
+		}
+
+		[Fact]
+		public void RunsimFightsTheExportsMatchesOneAfterAnotherAndWritesTheirRowsAfterTheLast()
+		{
+			string file = Path.Combine(Configuration.GetLocalApplicationDataFolder(), "UnitRelativeStrengths.xml");
+			File.Delete(file);
+			GameForm.IsUILess = game.IsExportingUnitRelativeChart = true; // as the runsim argument
+			try
+			{
+				game.StartExportUnitRelativeChart(false); // as GameForm_Load
+				var matches = (System.Collections.Generic.List<ForegroundUnitType[]>)typeof(GameForm).GetField("UnitTypesToExport", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
+				matches.RemoveRange(2, matches.Count - 2); // Fighter against Fighter, then Raider
+				for (int i = 0; i < 40000 && !File.Exists(file); i++)
+					Cycles(1);
+				string text = File.ReadAllText(file);
+				Assert.Contains("ss:ExpandedRowCount=\"3\"", text);
+				Assert.Contains("<Data ss:Type=\"String\">Raider</Data>", text);
+				Assert.True(game.GameSecond < 2 * GameForm.MAX_RELATIVE_TIME); // each match ended once a side was gone
+				Assert.StartsWith("2 / ", game.Text); // done / total
+			}
+			finally
+			{
+				GameForm.IsUILess = game.IsExportingUnitRelativeChart = false;
+				game.ShutdownGame(false, false);
+				File.Delete(file);
+			}
 		}
 
 		[Fact]

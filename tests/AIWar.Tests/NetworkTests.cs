@@ -4,6 +4,7 @@ using System.Net;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using System.Windows.Forms;
 using AIWar;
 using AIWar.Windows;
 using Xunit;
@@ -29,12 +30,31 @@ namespace AIWar.Tests
 			Lobby.Instance.StartDisplay(true);
 		}
 
-		// The game loop's polling (GameForm.7), until Done or ten seconds.
-		static bool Poll(Func<bool> Done)
+		// The host's Start in the lobby (apart, as above)
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		static void StartLobbyGame()
+		{
+			typeof(Lobby).GetMethod("StartOrReady", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Lobby.Instance, null);
+		}
+
+		// The one game window as the machine of player 0 (the host) or of a joined player
+		static void PlayAs(int Player)
+		{
+			GameForm.Instance.IsGameHost = Player == 0;
+			GameForm.Instance.LocalPlayerNumber = Player;
+		}
+
+		// The game loop's polling (GameForm.7), until Done or ten seconds; with a Joined player, the client polls as that
+		// player's machine and the server as the host.
+		static bool Poll(Func<bool> Done, int Joined = 0)
 		{
 			for (int i = 0; i < 1000 && !Done(); i++)
 			{
+				if (Joined > 0)
+					PlayAs(Joined);
 				NetworkClientWrapper.Instance.CheckClient();
+				if (Joined > 0)
+					PlayAs(0);
 				NetworkServerWrapper.Instance.CheckServer();
 				Thread.Sleep(10);
 			}
@@ -59,12 +79,53 @@ namespace AIWar.Tests
 				Assert.Equal(PlayerType.Player, game.players[joined].Type);
 
 				// A lobby update the host sends to the clients only (not to itself) arrives through the socket
-				game.IsGameHost = true;
-				game.LocalPlayerNumber = 0;
+				PlayAs(0);
 				game.Options.AutoAIProgressMinutes = 7;
 				game.SendLobbyGameOptionsUpdate(-1);
 				game.Options.AutoAIProgressMinutes = 0;
 				Assert.True(Poll(() => game.Options.AutoAIProgressMinutes == 7));
+			}
+			finally
+			{
+				NetworkClientWrapper.Instance.ShutDown(true);
+				NetworkServerWrapper.Instance.ShutDown(true);
+			}
+		}
+
+		[Fact]
+		public void AClientThatLostTheHostInAGameReconnectsWhenItSaysYesAndGetsTheGameAgain()
+		{
+			GameForm game = HostNewGame();
+			game.players[0].Name = "Host";
+			try
+			{
+				// A client joins the lobby and is ready; the host starts the game, which the client then plays at its home
+				game.IsGameHost = false;
+				game.GameSettings.LastManualServerIP = IPAddress.Loopback.ToString();
+				game.TryConnection(null, EventArgs.Empty);
+				Assert.True(Poll(() => game.LocalPlayerNumber != 0));
+				int joined = game.LocalPlayerNumber;
+				game.players[joined].IsReadyToStart = true;
+				PlayAs(0);
+				StartLobbyGame();
+				Func<bool> atJoinedHome = () => game.CurrentPlanet != null && game.CurrentPlanet.ControllingPlayer == joined;
+				Assert.True(Poll(atJoinedHome, joined));
+				game.ConsecutiveTurnCount = 1; // turns played (one window on both sides plays none: the host's own turn reports go through the client's socket)
+
+				// The line to the host is lost: the game loop asks whether to reconnect, Y answers
+				((NetworkConnection)typeof(NetworkClientWrapper).GetField("connection", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(NetworkClientWrapper.Instance)).Close(true);
+				Assert.True(Poll(() => game.DisconnectedFromServer, joined));
+				PlayAs(joined);
+				game.renderer = new Direct3DRenderer(null);
+				typeof(GameForm).GetMethod("RunNextCycle", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game, new object[] { false, false });
+				game.renderer = null;
+				Assert.StartsWith(Language.Current.GetValue("Reconnect"), game.YesNoText);
+				game.ButtonDownFirst(Keys.Y);
+
+				// The host takes the player back by name and syncs every machine again, its own first: the client's sync ends at its home
+				Assert.True(Poll(() => game.ConsecutiveTurnCount == 0 && atJoinedHome(), joined));
+				Assert.Equal(RunStatus.Running, game.RunStatus);
+				Assert.True(NetworkClientWrapper.Instance.IsClientRunning);
 			}
 			finally
 			{

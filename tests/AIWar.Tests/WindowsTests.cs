@@ -119,6 +119,36 @@ namespace AIWar.Tests
 		}
 
 		[Fact]
+		public void ALineTypedInTheLobbyChatComesBackFromTheServerIntoTheChatBelowTheWelcome()
+		{
+			Click(StartGame.Instance, "THostGame");
+			game.Controls.Remove(Lobby.Instance); // the game window is never shown here; alone, the lobby counts as shown
+			Lobby.Instance.txtChatEntry.Text = "hello";
+			typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Lobby.Instance.txtChatEntry, new object[] { new KeyEventArgs(Keys.Enter) });
+			game.Controls.Add(Lobby.Instance);
+			Assert.Equal(Language.Current.GetValue("WelcomeLobby") + Environment.NewLine + game.players[0].Name + ": hello", Lobby.Instance.txtChat.Text);
+			Click(Lobby.Instance, "Back");
+		}
+
+		[Fact]
+		public void DestroyingAWarpGateRaisesTheAIProgressAndTellsThePlayer()
+		{
+			Click(StartGame.Instance, "THostGame");
+			Click(Lobby.Instance, "LobbyStart");
+			game.renderer = new Direct3DRenderer(null);
+			Player ai = game.players[Configuration.FIRST_AI_PLAYER_INDEX];
+			int progress = ai.AIProgressionLevel;
+			game.globalFgObjectsInternal.Values.First(f => f.Type == ForegroundObjectType.WarpGate).Health = 0;
+			MethodInfo cycle = typeof(GameForm).GetMethod("RunNextCycle", BindingFlags.NonPublic | BindingFlags.Instance);
+			for (int i = 0; i < 20; i++)
+				cycle.Invoke(game, new object[] { false, false });
+			Assert.Equal(progress + 5, ai.AIProgressionLevel);
+			Assert.Contains(game.players[0].Messages, m => m.DrawnText.Contains("+5 " + Language.AIProgress));
+			game.renderer = null;
+			game.ShutdownGame(false, false);
+		}
+
+		[Fact]
 		public void AVolumeChangedInTheSettingsWindowIsInSettingsDatWhenItIsReadAgain()
 		{
 			Click(StartGame.Instance, "TSettings");
