@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -146,6 +147,27 @@ namespace AIWar.Tests
 			Assert.Contains(game.players[0].Messages, m => m.DrawnText.Contains("+5 " + Language.AIProgress));
 			game.renderer = null;
 			game.ShutdownGame(false, false);
+		}
+
+		[Fact]
+		public void TheMouseOverAStartMenuButtonShowsItsTipBesideIt()
+		{
+			Control button = StartGame.Instance.Controls.Cast<Control>().First(c => c.Text == Language.Current.GetValue("THostGame"));
+			Control focus = new Control(); // the game window is never shown here: a control of its own holds the focus the game window has
+			focus.CreateControl();
+			focus.Focus();
+			game.Controls.Add(focus);
+			typeof(Control).GetMethod("OnMouseMove", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, new object[] { new MouseEventArgs(MouseButtons.None, 0, 5, 5, 0) });
+			System.Threading.Thread.Sleep(150); // a tip waits 100 ms for the mouse to stay
+			typeof(GameForm).GetMethod("RunNextCycle", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game, new object[] { false, true });
+			focus.Dispose();
+			game.Controls.Remove(TipWindow.Instance); // alone, the tip counts as shown
+			Assert.True(TipWindow.Instance.Visible);
+			game.Controls.Add(TipWindow.Instance);
+			Assert.Equal(button.PointToScreen(new Point(button.Width + 5, 0)), TipWindow.Instance.PointToScreen(Point.Empty));
+			List<TipWindow.TipLine> lines = (List<TipWindow.TipLine>)typeof(TipWindow).GetField("lines", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(TipWindow.Instance);
+			Assert.Equal(new[] { Language.Current.GetValue("THostGame"), Language.Current.GetValue("DHostGame") }, lines.Select(l => l.Data));
+			TipWindow.Instance.StopDisplay();
 		}
 
 		[Fact]
