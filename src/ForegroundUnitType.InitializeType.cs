@@ -656,7 +656,7 @@ namespace AIWar
 				case F.MobileBuilder:
 					ShipLevel = 0;
 					SetStats(ShipType.Constructor, 30000, 0, 0, 40, 16, 4000, 4000, F.ShotBasic, 32);
-					BuyCategories = new BuyCategory[] { BuyCategory.Command, BuyCategory.Economy, BuyCategory.Defense, BuyCategory.Turret };
+					BuyCategories = new BuyCategory[] { BuyCategory.Economy, BuyCategory.Defense, BuyCategory.Turret, BuyCategory.Constructors };
 					UsesShipCap = false;
 					break;
 				case F.AdvancedFactory: case F.AdvancedFactoryCore:
@@ -870,7 +870,8 @@ namespace AIWar
 				case F.AdvancedResearchStation:
 					ShipLevel = 0;
 					SetStats(ShipType.Advanced_Research, 100000, 0, 0, 40, 0, 0, 0, F.ShotBasic, 64);
-					UnlocksShipTypeOnCapture = true;
+					UnlocksShipTypeOnCapture = IsCapturedOnPlanetOwnershipChange = true;
+					PlayerAutoTargetLevel = PlayerAutoTargetLevel.None;
 					break;
 				case F.CaptiveHumanSettlement: case F.RebellingHumanColony:
 					ShipLevel = 0;

@@ -169,7 +169,9 @@ namespace AIWar
 			if (!isHere)
 				return;
 			EnemyUnits.Add(Unit);
-			if (!data.IsSkippedFromEnemyUnitChecking)
+			// a human player's ships target on their own only the enemies whose PlayerAutoTargetLevel is Normal
+			if (!data.IsSkippedFromEnemyUnitChecking && (data.PlayerAutoTargetLevel == PlayerAutoTargetLevel.Normal ||
+				GameForm.Instance.players[BasicPlayerNumber].Type == PlayerType.AI))
 			{
 				EnemyAutoUnits.Add(Unit);
 				EnemyToAllTargets.Add(Unit);

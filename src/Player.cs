@@ -348,6 +348,31 @@ namespace AIWar
 			return count;
 		}
 
+		/// <summary>
+		/// A planet taken by this player's new command station: the enemy structures that change hands with it become this
+		/// player's; an advanced research station also unlocks a bonus ship type the player has not got yet (picked by GameRandom).
+		/// </summary>
+		private void CaptureOnPlanet(Planet Planet)
+		{
+			GameForm game = GameForm.Instance;
+			foreach (ForegroundObject fg in Planet.FgPlayerUnits.ToArray())
+			{
+				if (!fg.UnitData.IsCapturedOnPlanetOwnershipChange || AreSameTeam(fg.PlayerNumber, Number))
+					continue;
+				if (game.AddFgObject(game.GetNextFGObjectNumber(), fg.LocationCenter.X, fg.LocationCenter.Y, Planet, fg.Type, Number,
+					false, false, false, false, true, true, true, fg.ActionStatus) != null)
+					game.RemoveFgObject(fg, false);
+				if (!fg.UnitData.UnlocksShipTypeOnCapture)
+					continue;
+				List<ShipType> locked = new List<ShipType>();
+				foreach (ShipType bonus in DatabaseContent.BonusShipTypes)
+					if (!UnlockedBonusShipTypes.ContainsKey(bonus) && !DatabaseContent.IsShipTypeDisabled(bonus, false))
+						locked.Add(bonus);
+				if (locked.Count > 0)
+					UnlockBonusShipType(locked[game.GameRandom.Next(0, locked.Count)]);
+			}
+		}
+
 		public void UnlockBonusShipType(ShipType Type)
 		{
 			UnlockedBonusShipTypes[Type] = true;
@@ -608,7 +633,10 @@ namespace AIWar
 					ship.BuildPointsGathered = Mat.Zero;
 					ship.IsAIRefreshNeeded = true;
 					if (building.ShipType == ShipType.Command_Station)
+					{
 						ship.CurrentPlanet.SetControllingPlayer(Number);
+						CaptureOnPlanet(ship.CurrentPlanet);
+					}
 					continue;
 				}
 				ForegroundObject built = game.AddFgObject(game.GetNextFGObjectNumber(), ship.LocationCenter.X, ship.LocationCenter.Y, ship.CurrentPlanet,

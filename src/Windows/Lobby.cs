@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 
@@ -673,7 +674,7 @@ namespace AIWar.Windows
 		}
 
 		/// <summary>
-		/// Each human's chosen (or the first free) starting position; each AI's home as far from the humans as the map allows;
+		/// Each human's chosen (or the first free) starting position; each AI's home as far from the humans and the AIs placed before as the map allows;
 		/// every other planet belongs to the AI whose home is nearer.
 		/// </summary>
 		void SetUpHomePlanets()
@@ -691,11 +692,11 @@ namespace AIWar.Windows
 				if (home != null)
 					SetHome(home, p.Number, humanHomes);
 			}
-			MapGenerator.FindDistancesFromOtherPlanetsNeutral(humanHomes.ToArray());
 			foreach (Player p in form.players)
 			{
 				if (p.Type != PlayerType.AI)
 					continue;
+				MapGenerator.FindDistancesFromOtherPlanetsNeutral(humanHomes.Concat(aiHomes).ToArray());
 				Planet home = null;
 				foreach (Planet planet in form.planets)
 					if (!planet.IsObstacle && planet.ControllingPlayer < 0 && (home == null || planet.DistanceFromOtherPlanet > home.DistanceFromOtherPlanet))

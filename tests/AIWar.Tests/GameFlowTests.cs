@@ -171,5 +171,30 @@ namespace AIWar.Tests
 			Assert.False(game.IsGameOver);
 			game.ShutdownGame(false, false);
 		}
+
+		[Fact]
+		public void ANewCommandStationCapturesTheResearchStationThereAndItsBonusShipType()
+		{
+			StartLobbyGame();
+			Planet planet = game.planets.First(p => !p.IsObstacle && p.ControllingPlayer >= Configuration.FIRST_AI_PLAYER_INDEX && p.PlayerHomePlanet < 0);
+			while (planet.FgPlayerUnits.Count > 0)
+				game.RemoveFgObject(planet.FgPlayerUnits[0], false);
+			planet.SetControllingPlayer(-1);
+			game.AddFgObject(game.GetNextFGObjectNumber(), 0, 0, planet, ForegroundObjectType.AdvancedResearchStation, Configuration.FIRST_AI_PLAYER_INDEX, false, false, false, false, false, true, true, ActionStatus.Normal);
+			game.AddFgObject(game.GetNextFGObjectNumber(), 3000, 0, planet, ForegroundObjectType.OrbitalCommandStation, 0, false, true, false, false, false, true, true, ActionStatus.Normal);
+			int bonusTypes = game.players[0].UnlockedBonusShipTypes.Count;
+			for (int i = 0; i < 20000 && planet.ControllingPlayer != 0; i++)
+				Cycles(1);
+			Assert.Equal(0, planet.FgPlayerUnits.Single(f => f.Type == ForegroundObjectType.AdvancedResearchStation).PlayerNumber);
+			Assert.Equal(bonusTypes + 1, game.players[0].UnlockedBonusShipTypes.Count);
+			game.ShutdownGame(false, false);
+		}
+
+		[Fact]
+		public void AMobileBuilderBuildsASpaceDockAndAStarshipConstructorWhereItIs()
+		{
+			BuyCategory[] categories = game.players[0].UnitTypes[ForegroundObjectType.MobileBuilder].BuyCategories;
+			Assert.Contains(categories, c => DatabaseContent.BuyCategories[c].SubTypes.Contains(ForegroundObjectType.SpaceDock) && DatabaseContent.BuyCategories[c].SubTypes.Contains(ForegroundObjectType.StarshipConstructor));
+		}
 	}
 }

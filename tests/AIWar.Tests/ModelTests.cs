@@ -165,28 +165,30 @@ namespace AIWar.Tests
 			ForegroundObject mine = Unit(8, planet, d => { d.AttackPower = 50; d.ShipType = ShipType.Mine; });
 			ForegroundObject raider = Unit(8, planet, d => { d.AttackPower = 10; d.MoveSpeed = 30; });
 			ForegroundObject jammer = Unit(9, next, d => { d.AttackPower = 0; d.InterferesWithSupply = true; });
+			ForegroundObject station = Unit(8, planet, d => { d.PlayerAutoTargetLevel = PlayerAutoTargetLevel.None; });
 			PlanetUnitRollup rollup = planet.Units[0];
-			foreach (ForegroundObject unit in new[] { own, ally, mine, raider, jammer })
+			foreach (ForegroundObject unit in new[] { own, ally, mine, raider, jammer, station })
 				rollup.AddShip(unit);
 
 			Assert.Equal(new[] { own }, rollup.Units);
 			Assert.Equal(new[] { own, ally }, rollup.AlliedUnits);
 			Assert.Equal(new[] { own }, rollup.AlliedMilitary);
 			Assert.Equal(new[] { ally }, rollup.AlliedForceFields);
-			Assert.Equal(new[] { mine, raider }, rollup.EnemyUnits);
+			Assert.Equal(new[] { mine, raider, station }, rollup.EnemyUnits);
+			Assert.Equal(new[] { mine, raider }, rollup.EnemyAutoUnits); // the human player's ships leave the station alone unless told
 			Assert.Equal(new[] { mine }, rollup.EnemyMines);
 			Assert.Equal(new[] { raider }, rollup.EnemyMobile);
 			Assert.Equal(new[] { jammer }, rollup.EnemySupplyInterferers);
 
 			rollup.RemoveShip(raider);
-			Assert.Equal(new[] { mine }, rollup.EnemyUnits);
+			Assert.Equal(new[] { mine, station }, rollup.EnemyUnits);
 			Assert.Empty(rollup.EnemyMobile);
 
 			game.players[1].Team = Player.AI_TEAM;
 			game.GameSecond = 5;
 			rollup.Recalculate();
 			Assert.Equal(new[] { own }, rollup.AlliedUnits);
-			Assert.Equal(new[] { ally, mine }, rollup.EnemyUnits);
+			Assert.Equal(new[] { ally, mine, station }, rollup.EnemyUnits);
 		}
 	}
 }

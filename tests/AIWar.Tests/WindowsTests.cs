@@ -120,6 +120,17 @@ namespace AIWar.Tests
 		}
 
 		[Fact]
+		public void TheSecondAIsHomeIsPlacedFarFromTheFirstsSoBothAIsHoldPlanets()
+		{
+			Click(StartGame.Instance, "THostGame");
+			Lobby.Instance.GenerateMap(1212415900, 40, MapStyle.Simple, false); // the farthest planet from the human is a dead end
+			Click(Lobby.Instance, "LobbyStart");
+			foreach (Player ai in game.players.Where(p => p.Type == PlayerType.AI))
+				Assert.True(game.planets.Count(p => p.ControllingPlayer == ai.Number) > 5);
+			game.ShutdownGame(false, false);
+		}
+
+		[Fact]
 		public void ALineTypedInTheLobbyChatComesBackFromTheServerIntoTheChatBelowTheWelcome()
 		{
 			Click(StartGame.Instance, "THostGame");
