@@ -358,9 +358,13 @@ namespace AIWar
                 ForegroundUnitType attacker = DatabaseContent.UnitTypes[result.AttackerType];
                 ForegroundUnitType defender = DatabaseContent.UnitTypes[result.DefenderType];
                 RelativeStrength strength = null;
+                if (attacker.RelativeStrengths != null)
+                {
+                    attacker.RelativeStrengths.AgainstTypes.TryGetValue(defender.ShipType, out strength);
+                }
                 // Strengths are kept per ShipType (the best of its Marks), so the rank is this row's only if the kept one is this match
-                if (attacker.RelativeStrengths != null && attacker.RelativeStrengths.AgainstTypes.TryGetValue(defender.ShipType, out strength) &&
-                    (attacker.RelativeShipLevel != defender.RelativeShipLevel || strength.AttackerHealthPercentRemaining != result.AttackerHealthPercentRemaining || strength.AttackerTimeTaken != result.AttackerTimeTaken))
+                if (strength != null && (attacker.RelativeShipLevel != defender.RelativeShipLevel ||
+                    strength.AttackerHealthPercentRemaining != result.AttackerHealthPercentRemaining || strength.AttackerTimeTaken != result.AttackerTimeTaken))
                 {
                     strength = null;
                 }

@@ -14,25 +14,17 @@ namespace AIWar.Tests
 	public class GameFlowTests
 	{
 		static GameForm game;
-		static MethodInfo cycle = typeof(GameForm).GetMethod("RunNextCycle", BindingFlags.NonPublic | BindingFlags.Instance);
 
 		// The game window of WindowsTests, made before Mono compiles a test method that names a window
 		public GameFlowTests()
 		{
-			game = (GameForm)typeof(WindowsTests).GetMethod("Game", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+			game = WindowsTests.Game();
 		}
 
 		// By the order the window adds its buttons: their texts are in the language the window was made in
 		static void Click(Control Window, int Button)
 		{
-			Control button = Window.Controls.OfType<MenuButton>().ElementAt(Button);
-			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
-		}
-
-		static void Cycles(int Count)
-		{
-			for (int i = 0; i < Count; i++)
-				cycle.Invoke(game, new object[] { false, false });
+			WindowsTests.ClickButton(Window.Controls.OfType<MenuButton>().ElementAt(Button));
 		}
 
 		static void StartLobbyGame()
@@ -41,7 +33,7 @@ namespace AIWar.Tests
 			game.GameSettings.LastNumberOfPlanets = 20;
 			Click(StartGame.Instance, 0); // Host Game
 			Click(Lobby.Instance, 1); // Start
-			Cycles(20);
+			WindowsTests.Cycles(20);
 		}
 
 		[Fact]
@@ -61,7 +53,7 @@ namespace AIWar.Tests
 			Assert.Equal(planets, game.planets.Count);
 			Assert.Equal(units, game.globalFgObjectsInternal.Count);
 			Assert.Equal(second, game.GameSecond);
-			Cycles(50);
+			WindowsTests.Cycles(50);
 			Assert.True(game.GameSecond > second);
 			game.ShutdownGame(false, false);
 			File.Delete(LoadGame.GetSaveFileName("GameFlowTests"));
@@ -74,7 +66,7 @@ namespace AIWar.Tests
 			File.Delete(file);
 			StartLobbyGame();
 			game.LastAutoSaveGameSecond = game.GameSecond - game.GameSettings.AutosaveInterval * 60;
-			Cycles(20);
+			WindowsTests.Cycles(20);
 			game.ShutdownGame(false, false);
 			LoadGame.Instance.StartDisplay();
 			Assert.Contains("Autosave", LoadGame.Instance.Controls.OfType<ListBox>().Single().Items.Cast<string>());
@@ -86,15 +78,15 @@ namespace AIWar.Tests
 		{
 			StartLobbyGame();
 			game.ButtonDownFirst(Keys.P);
-			Cycles(20);
+			WindowsTests.Cycles(20);
 			int second = game.GameSecond;
-			Cycles(50);
+			WindowsTests.Cycles(50);
 			Assert.Equal(RunStatus.Paused, game.RunStatus);
 			Assert.Equal(second, game.GameSecond);
 
 			game.ButtonDownFirst(Keys.P);
 			game.ButtonDown(Keys.Add);
-			Cycles(50);
+			WindowsTests.Cycles(50);
 			Assert.Equal(RunStatus.Running, game.RunStatus);
 			Assert.Equal(2, game.GameSpeed);
 			Assert.True(game.GameSecond > second);
@@ -108,7 +100,7 @@ namespace AIWar.Tests
 			game.renderer = new Direct3DRenderer(null);
 			new GameSmallButton(0, 0, GameSmallButtonType.CombatStyle, game.renderer, GameSmallButtonSize.Normal).IsClicked(new Point(1, 1), true, true); // as the HUD makes it
 			game.ButtonDownFirst(Keys.Y);
-			Cycles(20);
+			WindowsTests.Cycles(20);
 			Assert.Equal(CombatStyle.FastAndDangerous, game.Options.CurrentCombatStyle);
 			game.renderer = null;
 			game.ShutdownGame(false, false);
@@ -122,7 +114,7 @@ namespace AIWar.Tests
 			foreach (Player ai in game.players.Where(p => p.Type == PlayerType.AI))
 				foreach (ForegroundObject station in ai.CommandShipsHome.ToArray())
 					station.Health = 0;
-			Cycles(20);
+			WindowsTests.Cycles(20);
 			Assert.True(game.IsGameOver);
 			Assert.True(game.players[0].HasWon);
 			game.ShutdownGame(false, false);
@@ -139,8 +131,7 @@ namespace AIWar.Tests
 				game.StartExportUnitRelativeChart(false); // as GameForm_Load
 				var matches = (System.Collections.Generic.List<ForegroundUnitType[]>)typeof(GameForm).GetField("UnitTypesToExport", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
 				matches.RemoveRange(2, matches.Count - 2); // Fighter against Fighter, then Raider
-				for (int i = 0; i < 40000 && !File.Exists(file); i++)
-					Cycles(1);
+				WindowsTests.Cycles(40000, () => File.Exists(file));
 				string text = File.ReadAllText(file);
 				Assert.Contains("ss:ExpandedRowCount=\"3\"", text);
 				Assert.Contains("<Data ss:Type=\"String\">Raider</Data>", text);
@@ -163,7 +154,7 @@ namespace AIWar.Tests
 			StartGame.Instance.Controls.OfType<ListBox>().Single().SelectedIndex = 3;
 			Click(StartGame.Instance, 10); // Start Tutorial
 			Tutorial tutorial = game.CurrentTutorial;
-			Cycles(40);
+			WindowsTests.Cycles(40);
 			Assert.Equal(1, tutorial.Steps[0].InternalStepNumber); // step 0 has set up the galaxy
 			Assert.True(tutorial.Steps[0].IsWaitingForEnterKey);
 			game.ButtonDownFirst(Keys.Return);
@@ -183,8 +174,7 @@ namespace AIWar.Tests
 			game.AddFgObject(game.GetNextFGObjectNumber(), 0, 0, planet, ForegroundObjectType.AdvancedResearchStation, Configuration.FIRST_AI_PLAYER_INDEX, false, false, false, false, false, true, true, ActionStatus.Normal);
 			game.AddFgObject(game.GetNextFGObjectNumber(), 3000, 0, planet, ForegroundObjectType.OrbitalCommandStation, 0, false, true, false, false, false, true, true, ActionStatus.Normal);
 			int bonusTypes = game.players[0].UnlockedBonusShipTypes.Count;
-			for (int i = 0; i < 20000 && planet.ControllingPlayer != 0; i++)
-				Cycles(1);
+			WindowsTests.Cycles(20000, () => planet.ControllingPlayer == 0);
 			Assert.Equal(0, planet.FgPlayerUnits.Single(f => f.Type == ForegroundObjectType.AdvancedResearchStation).PlayerNumber);
 			Assert.Equal(bonusTypes + 1, game.players[0].UnlockedBonusShipTypes.Count);
 			game.ShutdownGame(false, false);

@@ -16,7 +16,7 @@ namespace AIWar.Tests
 		// The game window set up as WindowsTests does, hosting a new game: the lobby, a map, the server started.
 		static GameForm HostNewGame()
 		{
-			GameForm game = (GameForm)typeof(WindowsTests).GetMethod("Game", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+			GameForm game = WindowsTests.Game();
 			game.SetRunStatus(RunStatus.GameStart); // at the start menu, whatever ran before
 			game.GameSettings.LastNumberOfPlanets = 20;
 			OpenLobbyAsHost();
@@ -44,6 +44,18 @@ namespace AIWar.Tests
 			GameForm.Instance.LocalPlayerNumber = Player;
 		}
 
+		// One GameForm plays both sides here: as the joining side (the host's player taking another name) it connects to the
+		// address typed (FindLANGames) and waits for the number the host gives it
+		static int JoinOverLoopback(GameForm Game)
+		{
+			Game.players[0].Name = "Host";
+			Game.IsGameHost = false;
+			Game.GameSettings.LastManualServerIP = IPAddress.Loopback.ToString();
+			Game.TryConnection(null, EventArgs.Empty);
+			Assert.True(Poll(() => Game.LocalPlayerNumber != 0));
+			return Game.LocalPlayerNumber;
+		}
+
 		// The game loop's polling (GameForm.7), until Done or ten seconds; with a Joined player, the client polls as that
 		// player's machine and the server as the host.
 		static bool Poll(Func<bool> Done, int Joined = 0)
@@ -66,15 +78,9 @@ namespace AIWar.Tests
 		{
 			GameForm game = HostNewGame();
 			Assert.True(NetworkServerWrapper.Instance.IsServerRunning);
-			game.players[0].Name = "Host"; // the joining player (this machine's settings) takes another name
 			try
 			{
-				// One GameForm plays both sides here; as the joining side it connects to the address typed (FindLANGames)
-				game.IsGameHost = false;
-				game.GameSettings.LastManualServerIP = IPAddress.Loopback.ToString();
-				game.TryConnection(null, EventArgs.Empty);
-				Assert.True(Poll(() => game.LocalPlayerNumber != 0));
-				int joined = game.LocalPlayerNumber;
+				int joined = JoinOverLoopback(game);
 				Assert.True(NetworkClientWrapper.Instance.IsClientRunning);
 				Assert.Equal(PlayerType.Player, game.players[joined].Type);
 
@@ -96,15 +102,10 @@ namespace AIWar.Tests
 		public void AClientThatLostTheHostInAGameReconnectsWhenItSaysYesAndGetsTheGameAgain()
 		{
 			GameForm game = HostNewGame();
-			game.players[0].Name = "Host";
 			try
 			{
 				// A client joins the lobby and is ready; the host starts the game, which the client then plays at its home
-				game.IsGameHost = false;
-				game.GameSettings.LastManualServerIP = IPAddress.Loopback.ToString();
-				game.TryConnection(null, EventArgs.Empty);
-				Assert.True(Poll(() => game.LocalPlayerNumber != 0));
-				int joined = game.LocalPlayerNumber;
+				int joined = JoinOverLoopback(game);
 				game.players[joined].IsReadyToStart = true;
 				PlayAs(0);
 				StartLobbyGame();
@@ -117,7 +118,7 @@ namespace AIWar.Tests
 				Assert.True(Poll(() => game.DisconnectedFromServer, joined));
 				PlayAs(joined);
 				game.renderer = new Direct3DRenderer(null);
-				typeof(GameForm).GetMethod("RunNextCycle", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game, new object[] { false, false });
+				WindowsTests.Cycles(1);
 				game.renderer = null;
 				Assert.StartsWith(Language.Current.GetValue("Reconnect"), game.YesNoText);
 				game.ButtonDownFirst(Keys.Y);

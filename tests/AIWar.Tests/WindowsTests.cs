@@ -25,7 +25,7 @@ namespace AIWar.Tests
 
 		// The game window as the program makes it (no licence key stored: trial mode), with what GameForm_Load
 		// prepares before the start menu; GameForm_Load itself runs the main loop, so it is not called.
-		static GameForm Game()
+		internal static GameForm Game()
 		{
 			GameForm.IsUILess = false;
 			if (game == null)
@@ -74,9 +74,17 @@ namespace AIWar.Tests
 			ClickButton(Window.Controls.Cast<Control>().First(c => c.Text == Language.Current.GetValue(Key)));
 		}
 
-		static void ClickButton(Control Button)
+		internal static void ClickButton(Control Button)
 		{
 			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Button, new object[] { EventArgs.Empty });
+		}
+
+		// The main loop's cycles (RunNextCycle), unrendered: Count of them, or fewer once Done
+		internal static void Cycles(int Count, Func<bool> Done = null)
+		{
+			MethodInfo cycle = typeof(GameForm).GetMethod("RunNextCycle", BindingFlags.NonPublic | BindingFlags.Instance);
+			for (int i = 0; i < Count && (Done == null || !Done()); i++)
+				cycle.Invoke(game, new object[] { false, false });
 		}
 
 		static int PlanetCount()
@@ -112,9 +120,7 @@ namespace AIWar.Tests
 			Click(Lobby.Instance, "LobbyStart");
 			Assert.Equal(RunStatus.Running, game.RunStatus);
 			Assert.Contains(game.players[0].AllShips, s => s.Type == ForegroundObjectType.OrbitalCommandStationHome);
-			MethodInfo cycle = typeof(GameForm).GetMethod("RunNextCycle", BindingFlags.NonPublic | BindingFlags.Instance);
-			for (int i = 0; i < 200 && game.GameSecond < 5; i++)
-				cycle.Invoke(game, new object[] { false, false });
+			Cycles(200, () => game.GameSecond >= 5);
 			Assert.True(game.GameSecond >= 5);
 			game.ShutdownGame(false, false);
 		}
@@ -151,9 +157,7 @@ namespace AIWar.Tests
 			Player ai = game.players[Configuration.FIRST_AI_PLAYER_INDEX];
 			int progress = ai.AIProgressionLevel;
 			game.globalFgObjectsInternal.Values.First(f => f.Type == ForegroundObjectType.WarpGate).Health = 0;
-			MethodInfo cycle = typeof(GameForm).GetMethod("RunNextCycle", BindingFlags.NonPublic | BindingFlags.Instance);
-			for (int i = 0; i < 20; i++)
-				cycle.Invoke(game, new object[] { false, false });
+			Cycles(20);
 			Assert.Equal(progress + 5, ai.AIProgressionLevel);
 			Assert.Contains(game.players[0].Messages, m => m.DrawnText.Contains("+5 " + Language.AIProgress));
 			game.renderer = null;
@@ -215,9 +219,7 @@ namespace AIWar.Tests
 
 			Click(StartGame.Instance, "THostGame");
 			Click(Lobby.Instance, "LobbyStart");
-			MethodInfo cycle = typeof(GameForm).GetMethod("RunNextCycle", BindingFlags.NonPublic | BindingFlags.Instance);
-			for (int i = 0; i < 100 && game.GameSecond < 2; i++)
-				cycle.Invoke(game, new object[] { false, false });
+			Cycles(100, () => game.GameSecond >= 2);
 			game.players[game.LocalPlayerNumber].StoredKnowledge = 50000;
 			Achievement.CheckAllIngameCompletion(); // as RunNextCycle does every 60 game seconds
 			int seed = game.MapRandomSeed;
