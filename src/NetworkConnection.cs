@@ -107,11 +107,20 @@ namespace AIWar
 
         public void Close(bool Wait)
         {
-            client.Close();
+            try
+            {
+                // Ends the reading thread's receive; closing alone may leave it blocked there on Mono
+                client.Client.Shutdown(SocketShutdown.Both);
+            }
+            catch (Exception)
+            {
+                // Already broken or closed: its reading thread has ended
+            }
             if (Wait)
             {
                 reader.Join(1000);
             }
+            client.Close();
         }
     }
 }

@@ -45,28 +45,36 @@ namespace AIWar.Tests
 		}
 
 		// One GameForm plays both sides here: as the joining side (the host's player taking another name) it connects to the
-		// address typed (FindLANGames) and waits for the number the host gives it
+		// address typed (FindLANGames) and waits for the host's map, the last of what the host sends a new player
 		static int JoinOverLoopback(GameForm Game)
 		{
+			Planet hostsMap = Game.planets[0];
 			Game.players[0].Name = "Host";
 			Game.IsGameHost = false;
 			Game.GameSettings.LastManualServerIP = IPAddress.Loopback.ToString();
 			Game.TryConnection(null, EventArgs.Empty);
-			Assert.True(Poll(() => Game.LocalPlayerNumber != 0));
-			return Game.LocalPlayerNumber;
+			Assert.True(Poll(() => Game.planets[0] != hostsMap, -1));
+			return Array.FindIndex(Game.players, p => p.Name == Game.GameSettings.CurrentPlayerName);
 		}
 
-		// The game loop's polling (GameForm.7), until Done or ten seconds; with a Joined player, the client polls as that
-		// player's machine and the server as the host.
+		// The game loop's polling (GameForm.7), until Done or ten seconds; with a Joined player (-1: the one joining, until
+		// the host numbers it), the client polls as that player's machine and the server as the host.
 		static bool Poll(Func<bool> Done, int Joined = 0)
 		{
+			int client = Math.Max(0, Joined);
 			for (int i = 0; i < 1000 && !Done(); i++)
 			{
-				if (Joined > 0)
-					PlayAs(Joined);
+				if (Joined != 0)
+				{
+					GameForm.Instance.IsGameHost = false;
+					GameForm.Instance.LocalPlayerNumber = client;
+				}
 				NetworkClientWrapper.Instance.CheckClient();
-				if (Joined > 0)
+				if (Joined != 0)
+				{
+					client = GameForm.Instance.LocalPlayerNumber;
 					PlayAs(0);
+				}
 				NetworkServerWrapper.Instance.CheckServer();
 				Thread.Sleep(10);
 			}
