@@ -41,7 +41,7 @@ namespace AIWar
         {
             if (ImageLeft == null)
             {
-                string ProgramDir = AppDomain.CurrentDomain.BaseDirectory + @"Images\Menu\";
+                string ProgramDir = AppDomain.CurrentDomain.BaseDirectory + @"Images\Menu\".Replace('\\', Path.DirectorySeparatorChar);
                 if (!File.Exists(ProgramDir + @"ButtonLeft.png"))
                     ProgramDir = @"C:\vcprojs\AIWar\bin\Debug\Images\Menu\";
 

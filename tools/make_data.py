@@ -290,6 +290,8 @@ def write(rel, data):
 
 
 write('Images/EmptyPink.png', png(1, 1, (255, 0, 255, 255)))
+for part in ('Left', 'Center', 'Right'):  # MenuButton paints no background of its own: its art covers the old text, a button high
+    write('Images/Menu/Button%s.png' % part, png(1, 32, (0, 0, 0, 255)))
 for rel in sorted(images):
     write(rel, png(1, 1, (0, 0, 0, 0)))
 write('Images/Game.ico', ico(1, 16))

@@ -38,6 +38,13 @@ namespace AIWar.Windows
 			txtMessage.Focus();
 		}
 
+		protected override void OnVisibleChanged(EventArgs e)
+		{
+			base.OnVisibleChanged(e);
+			if (!Visible && txtMessage != null && txtMessage.Focused)
+				GameForm.Instance.Focus(); // Mono leaves the focus in the hidden text box, which would take the next Enter that opens the window
+		}
+
 		void Send()
 		{
 			string message = txtMessage.Text.Replace("|", "").Trim();

@@ -44,12 +44,19 @@ namespace AIWar.Windows
 			chkDisableMusic.Checked = s.DisableMusic;
 			int[] volumes = { s.MusicVolume, s.InterfaceVolume, s.WeaponVolume, s.ExplosionVolume, s.VoiceVolume, s.ShipSoundsVolume, s.AlertsVolume };
 			for (int i = 0; i < volumes.Length; i++)
-				numVolumes[i].Value = Math.Max(0, Math.Min(100, volumes[i]));
-			numAutosaveInterval.Value = Math.Max(0, Math.Min(240, s.AutosaveInterval));
+				ShowNumber(numVolumes[i], volumes[i]);
+			ShowNumber(numAutosaveInterval, s.AutosaveInterval);
 			chkKeepAutosaves.Checked = s.KeepAutosaves;
-			numNetworkPort.Value = Math.Max(1024, Math.Min(65535, s.NetworkPort));
+			ShowNumber(numNetworkPort, s.NetworkPort);
 			chkCheckForUpdates.Checked = s.AutomaticallyCheckForUpdates;
 			Show();
+		}
+
+		static void ShowNumber(NumericUpDown Number, int Value)
+		{
+			decimal shown = Math.Max(Number.Minimum, Math.Min(Number.Maximum, Value));
+			Number.Text = shown.ToString(); // Value alone would leave a text that was typed but not taken, and take it when read
+			Number.Value = shown;
 		}
 
 		void Save()

@@ -195,6 +195,19 @@ namespace AIWar.Tests
 		}
 
 		[Fact]
+		public void TheSettingsWindowReopenedAfterBackShowsTheStoredNumbersNotTheOnesTypedBefore()
+		{
+			Click(StartGame.Instance, "TSettings");
+			NumericUpDown volume = Settings.Instance.Controls.OfType<NumericUpDown>().First(); // the music volume
+			volume.Controls.OfType<TextBox>().Single().Text = "10"; // typed into its box, not taken
+			Click(Settings.Instance, "Back");
+			Click(StartGame.Instance, "TSettings");
+			Assert.Equal(game.GameSettings.MusicVolume.ToString(), volume.Text);
+			ClickButton(Settings.Instance.Controls.OfType<MenuButton>().First()); // OK
+			Assert.NotEqual(10, GameSettings.LoadFromDisk().MusicVolume);
+		}
+
+		[Fact]
 		public void ALineSentFromTheChatWindowIsAddedToThePlayersMessages()
 		{
 			Game().IsGameHost = true; // playing alone: the host's own messages come back to it
@@ -205,6 +218,57 @@ namespace AIWar.Tests
 			Assert.EndsWith(": hello", game.players[game.LocalPlayerNumber].Messages.Last().DrawnText);
 			game.renderer = null;
 			game.IsGameHost = false;
+		}
+
+		// A key pressed as Mono delivers it: to the control that holds the focus, or the game window
+		static void PressKey(Keys Key)
+		{
+			foreach (int message in new[] { 0x100, 0x101 }) // WM_KEYDOWN, WM_KEYUP
+			{
+				Control target = FocusedIn(game) ?? game;
+				typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] { Message.Create(target.Handle, message, (IntPtr)Key, IntPtr.Zero) });
+			}
+		}
+
+		static Control FocusedIn(Control Parent)
+		{
+			foreach (Control c in Parent.Controls)
+			{
+				Control focused = c.Focused ? c : FocusedIn(c);
+				if (focused != null)
+					return focused;
+			}
+			return null;
+		}
+
+		[Fact]
+		public void EnterOpensTheChatWindowAgainAfterALineWasSentFromIt()
+		{
+			Click(StartGame.Instance, "THostGame");
+			Click(Lobby.Instance, "LobbyStart");
+			Cycles(20);
+			game.renderer = new Direct3DRenderer(null);
+			new GameSmallButton(0, 0, GameSmallButtonType.Message, game.renderer, GameSmallButtonSize.Normal); // as the HUD makes it
+			FieldInfo visible = typeof(Control).GetField("is_visible", BindingFlags.NonPublic | BindingFlags.Instance);
+			visible.SetValue(game, true); // counts as shown (Show would run Load, the main loop), so the focus moves as in the game
+			try
+			{
+				for (int i = 0; i < 2; i++)
+				{
+					PressKey(Keys.Enter);
+					Assert.True(SendInGameMessage.Instance.Visible);
+					SendInGameMessage.Instance.Controls.OfType<TextBox>().Single().Text = "line " + i;
+					PressKey(Keys.Enter);
+					Assert.False(SendInGameMessage.Instance.Visible);
+					Assert.EndsWith(": line " + i, game.players[game.LocalPlayerNumber].Messages.Last().DrawnText);
+				}
+			}
+			finally
+			{
+				visible.SetValue(game, false);
+				game.renderer = null;
+				game.ShutdownGame(false, false);
+			}
 		}
 
 		[Fact]
