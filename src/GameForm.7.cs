@@ -1744,6 +1744,10 @@ namespace AIWar
                                                         GameSecond + "|" + LastAICommand + "|" + totalScore + "|" + playerCount + "|" +
                                                         minScorePlayerNumber + "|" + maxScorePlayerNumber + "|" + maxScore,
                                                         turn));
+                                                foreach (Player pd in players)
+                                                {
+                                                    pd.SendDueWaves();
+                                                }
                                             }
                                         }
                                     }

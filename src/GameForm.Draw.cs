@@ -342,6 +342,10 @@ namespace AIWar
             }
             LastMessageYOffset = y;
 
+            if (LastWaveInfoGameSecond != GameSecond)
+            {
+                UpdateIncomingWaveInfo();
+            }
             CurrentlyValidAlerts = Math.Min(incomingWaveInfo.Count, MAX_ONSCREEN_ALERTS);
             AlertBoxBounds = new Rectangle(10, y + 10, 0, CurrentlyValidAlerts * ALERT_HEIGHT);
             for (int i = 0; i < CurrentlyValidAlerts; i++)
@@ -397,6 +401,36 @@ namespace AIWar
 
             FloatingInGameDisplay.RenderFloatingDisplays(R);
             PopupListbox.Render(R);
+        }
+
+        /// <summary>
+        /// The alerts, rebuilt once a game second: the AI waves bound for the local team's planets, how many ships and in how many seconds
+        /// they emerge (none with the AI mod NoWaveWarnings); one that is about to emerge flashes.
+        /// </summary>
+        private void UpdateIncomingWaveInfo()
+        {
+            LastWaveInfoGameSecond = GameSecond;
+            incomingWaveInfo.Clear();
+            if (Options.AIMods.ContainsKey(AIModifier.NoWaveWarnings))
+            {
+                return;
+            }
+            foreach (InboundWave wave in InboundWaves)
+            {
+                if (wave.GameSecondToEmerge < GameSecond || wave.ToPlanetNumber < 0 || wave.ToPlanetNumber >= planets.Count
+                    || !Player.AreSameTeam(planets[wave.ToPlanetNumber].ControllingPlayer, LocalPlayerNumber))
+                {
+                    continue;
+                }
+                int ships = wave.IsCrossPlanetAttack ? (int)wave.WaveSize : 0;
+                foreach (int count in wave.Units.Values)
+                {
+                    ships += count;
+                }
+                int seconds = wave.GameSecondToEmerge - GameSecond;
+                incomingWaveInfo.Add(new IncomingWaveInfo(ships + Language.Wave_To + planets[wave.ToPlanetNumber].Name + Language.Wave_In + seconds + Language.Seconds,
+                    seconds < 30, planets[wave.ToPlanetNumber]));
+            }
         }
 
         private static void DrawAlertIcon(Direct3DRenderer R, GameImage Image, GameImage Border, int PlayerColor, int X, int Y)

@@ -10,6 +10,8 @@ namespace AIWar
 		public const int AI_TEAM = 2;
 		public const int STARTING_RESOURCES = 40000;
 		public const int SECONDS_BETWEEN_SNAPSHOTS = 60;
+		public const int WAVE_WARNING_SECONDS = 60;
+		public const int REINFORCEMENTS_INTERVAL_SECONDS = 300;
 
 		/// <summary>
 		/// The colours offered in the lobby; the two before the last are the AI players' defaults.
@@ -69,6 +71,8 @@ namespace AIWar
 		public int AIProgressionLevel;
 		private int aiTechLevel;
 		public int LastAutoAIProgressIncrementGameSecond;
+		public int NextWaveGameSecond;
+		public int NextReinforcementsGameSecond;
 		public Dictionary<BuyCategory, Buy> AIBuyCategoriesBase;
 		public Dictionary<BuyCategory, Buy> AIBuyCategoriesWave;
 
@@ -259,6 +263,8 @@ namespace AIWar
 			AIProgressionLevel = 0;
 			aiTechLevel = 0;
 			LastAutoAIProgressIncrementGameSecond = 0;
+			NextWaveGameSecond = 0;
+			NextReinforcementsGameSecond = 0;
 			AIBuyCategoriesBase = null;
 			AIBuyCategoriesWave = null;
 			Messages.Clear();
@@ -430,6 +436,40 @@ namespace AIWar
 			foreach (Player p in game.players)
 				p.LastAutoAIProgressIncrementGameSecond = game.GameSecond;
 			game.players[game.LocalPlayerNumber].IncrementAIProgression(Amount, Language.Current.GetValue("AIPChangeDescription_Time"));
+		}
+
+		/// <summary>
+		/// On the host, once a turn: an AI player's wave and reinforcements once their time has come (the AI thread builds them, see
+		/// AISerializationData "SendWave" and "SendReinforcements"); tutorials send their own. The rule: a wave every 600 - 40 x difficulty
+		/// game seconds, emerging 60 seconds after it is sent, of difficulty x (1 + AI progress / 100) ships, twice that with the AI mod
+		/// DoubleWaves, half with HalfWaves, none with NoWaves; every 300 seconds 1 + AI progress / 50 reinforcements, arriving 10
+		/// seconds later. The first of each comes one interval into the game.
+		/// </summary>
+		public void SendDueWaves()
+		{
+			GameForm game = GameForm.Instance;
+			if (Type != PlayerType.AI || game.CurrentTutorial != null)
+				return;
+			int waveInterval = 600 - 40 * AIDifficulty.IntValue;
+			if (NextWaveGameSecond == 0)
+				NextWaveGameSecond = game.GameSecond + waveInterval;
+			if (NextReinforcementsGameSecond == 0)
+				NextReinforcementsGameSecond = game.GameSecond + REINFORCEMENTS_INTERVAL_SECONDS;
+			string progressAndTech = "|" + AIProgressionLevelEffective + "|" + AITechLevel + "|";
+			if (game.GameSecond >= NextWaveGameSecond)
+			{
+				NextWaveGameSecond = game.GameSecond + waveInterval;
+				Dictionary<AIModifier, bool> mods = game.Options.AIMods;
+				FInt size = AIDifficulty * (1 + (FInt)AIProgressionLevelEffective / 100) * (mods.ContainsKey(AIModifier.DoubleWaves) ? 2 : 1) / (mods.ContainsKey(AIModifier.HalfWaves) ? 2 : 1);
+				if (!mods.ContainsKey(AIModifier.NoWaves))
+					AILoop.Instance.QueueAICommand(AICommand.Create("SendWave", Number + "|" + (game.GameSecond + WAVE_WARNING_SECONDS) + progressAndTech +
+						CurrentOptions.GetStringFromAIMods(mods) + "|" + size.RawValue));
+			}
+			if (game.GameSecond >= NextReinforcementsGameSecond)
+			{
+				NextReinforcementsGameSecond = game.GameSecond + REINFORCEMENTS_INTERVAL_SECONDS;
+				AILoop.Instance.QueueAICommand(AICommand.Create("SendReinforcements", Number + "|" + (game.GameSecond + 10) + progressAndTech + (1 + AIProgressionLevelEffective / 50)));
+			}
 		}
 
 		/// <summary>
@@ -707,7 +747,8 @@ namespace AIWar
 				IsTrialPlayer + ";" + StoredMetal.RawValue + ";" + StoredCrystal.RawValue + ";" + StoredKnowledge + ";" + AIProgressionLevel + ";" +
 				aiTechLevel + ";" + Score + ";" + HasWon + ";" + LastAutoAIProgressIncrementGameSecond + ";" + PauseAllConstructors + ";" +
 				IsShipMovementGrouped + ";" + JoinKeys(UnlockedTechTypes.Keys) + ";" + JoinKeys(UnlockedBonusShipTypes.Keys) + ";" +
-				JoinKeys(UnlockedCoreBonusTypes.Keys) + ";" + knowledge + ";" + Stats.GetCommaString() + ";" + Name.Replace("\n", " ").Replace("|", "/");
+				JoinKeys(UnlockedCoreBonusTypes.Keys) + ";" + knowledge + ";" + Stats.GetCommaString() + ";" + NextWaveGameSecond + ";" + NextReinforcementsGameSecond + ";" +
+				Name.Replace("\n", " ").Replace("|", "/");
 		}
 
 		public static int PlayerNumberFromStateString(string StateString)
@@ -754,7 +795,9 @@ namespace AIWar
 				KnowledgeFromPlanets[Convert.ToInt32(planetAndAmount[0])] = Convert.ToInt32(planetAndAmount[1]);
 			}
 			Stats = PlayerStats.ReadCommaString(pieces[22]) ?? new PlayerStats();
-			Name = string.Join(";", pieces, 23, pieces.Length - 23);
+			NextWaveGameSecond = Convert.ToInt32(pieces[23]);
+			NextReinforcementsGameSecond = Convert.ToInt32(pieces[24]);
+			Name = string.Join(";", pieces, 25, pieces.Length - 25);
 		}
 	}
 }

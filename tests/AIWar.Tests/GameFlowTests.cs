@@ -41,6 +41,7 @@ namespace AIWar.Tests
 		{
 			StartLobbyGame();
 			int planets = game.planets.Count, units = game.globalFgObjectsInternal.Count, second = game.GameSecond;
+			int nextWave = game.players[Configuration.FIRST_AI_PLAYER_INDEX].NextWaveGameSecond;
 			InGameMenu.Instance.Controls.OfType<TextBox>().Single().Text = "GameFlowTests";
 			Click(InGameMenu.Instance, 1); // Save Game
 			Click(InGameMenu.Instance, 3); // Quit To Menu
@@ -53,10 +54,97 @@ namespace AIWar.Tests
 			Assert.Equal(planets, game.planets.Count);
 			Assert.Equal(units, game.globalFgObjectsInternal.Count);
 			Assert.Equal(second, game.GameSecond);
+			Assert.Equal(nextWave, game.players[Configuration.FIRST_AI_PLAYER_INDEX].NextWaveGameSecond);
 			WindowsTests.Cycles(50);
 			Assert.True(game.GameSecond > second);
 			game.ShutdownGame(false, false);
 			File.Delete(LoadGame.GetSaveFileName("GameFlowTests"));
+		}
+
+		// A lobby game whose first AI is a raider (which attacks) with a warp gate beside a planet the human has taken: a front line for its waves
+		static Player StartGameWithAFrontLine()
+		{
+			game.SetRunStatus(RunStatus.GameStart);
+			Click(StartGame.Instance, 0); // Host Game
+			Lobby.Instance.GenerateMap(7, 20, MapStyle.Simple, false);
+			foreach (Player ai in game.players.Where(p => p.Type == PlayerType.AI))
+				ai.AIType = AIType.Vicious_Raider;
+			Click(Lobby.Instance, 1); // Start
+			WindowsTests.Cycles(20);
+			Player first = game.players[Configuration.FIRST_AI_PLAYER_INDEX];
+			Planet gate = game.planets.First(p => p.FgPlayerUnits.Any(f => f.Type == ForegroundObjectType.WarpGate && f.PlayerNumber == first.Number)
+				&& p.LinkedPlanets.Any(l => l.PlayerHomePlanet < 0 && !l.IsObstacle));
+			Planet taken = gate.LinkedPlanets.First(l => l.PlayerHomePlanet < 0 && !l.IsObstacle);
+			while (taken.FgPlayerUnits.Count > 0)
+				game.RemoveFgObject(taken.FgPlayerUnits[0], false);
+			taken.SetControllingPlayer(-1);
+			game.AddFgObject(game.GetNextFGObjectNumber(), 3000, 0, taken, ForegroundObjectType.OrbitalCommandStation, 0, false, true, false, false, false, true, true, ActionStatus.Normal);
+			WindowsTests.Cycles(20000, () => taken.ControllingPlayer == 0);
+			return first;
+		}
+
+		// The main loop's cycles with its DoEvents, through which the AI thread's calls into the game are answered
+		static void CyclesWithAI(Func<bool> Done)
+		{
+			WindowsTests.Cycles(20000, () => { Application.DoEvents(); return Done(); });
+		}
+
+		static bool IsWaveToTheHuman(InboundWave Wave)
+		{
+			return Wave.OwnerNumber >= Configuration.FIRST_AI_PLAYER_INDEX && game.planets[Wave.ToPlanetNumber].ControllingPlayer == 0;
+		}
+
+		[Fact]
+		public void AnAIWaveIsSentWhenItsTimeHasComeAndEmergesAtAPlanetOfTheHuman()
+		{
+			Player ai = StartGameWithAFrontLine();
+			Assert.True(ai.NextWaveGameSecond > game.GameSecond);
+			ai.NextWaveGameSecond = game.GameSecond;
+			InboundWave wave = null;
+			CyclesWithAI(() => (wave = game.InboundWaves.FirstOrDefault(IsWaveToTheHuman)) != null);
+			Assert.Equal(ai.Number, wave.OwnerNumber);
+			Assert.True(ai.NextWaveGameSecond > game.GameSecond);
+			CyclesWithAI(() => !game.InboundWaves.Contains(wave));
+			Assert.Contains(game.planets[wave.ToPlanetNumber].FgPlayerUnits, f => f.PlayerNumber == ai.Number);
+			game.ShutdownGame(false, false);
+		}
+
+		[Fact]
+		public void WithTheAIModNoWavesTheAISendsItsReinforcementsButNoWave()
+		{
+			Player ai = StartGameWithAFrontLine();
+			game.Options.AIMods[AIModifier.NoWaves] = true;
+			ai.NextWaveGameSecond = ai.NextReinforcementsGameSecond = game.GameSecond;
+			CyclesWithAI(() => AILoop.Instance.players[ai.Number].LastNumberOfReinforcements > 0); // queued after the wave would be
+			int second = game.GameSecond;
+			CyclesWithAI(() => game.GameSecond > second + 60);
+			Assert.DoesNotContain(game.InboundWaves, IsWaveToTheHuman);
+			Assert.DoesNotContain(game.planets.Where(p => p.ControllingPlayer == 0).SelectMany(p => p.FgPlayerUnits), f => f.PlayerNumber >= Configuration.FIRST_AI_PLAYER_INDEX);
+			Assert.True(ai.NextWaveGameSecond > second);
+			game.ShutdownGame(false, false);
+		}
+
+		[Fact]
+		public void TheAlertsListTheWavesBoundForTheHumansPlanetsUnlessTheAIModNoWaveWarningsIsOn()
+		{
+			StartLobbyGame();
+			Planet home = game.planets.First(p => p.ControllingPlayer == 0), aiPlanet = game.planets.First(p => p.ControllingPlayer == Configuration.FIRST_AI_PLAYER_INDEX);
+			InboundWave wave = new InboundWave(aiPlanet.PlanetNumber, home.PlanetNumber, game.GameSecond + 100, Configuration.FIRST_AI_PLAYER_INDEX);
+			wave.Units[ForegroundObjectType.Bomber] = 5;
+			game.InboundWaves.Add(wave);
+			game.InboundWaves.Add(new InboundWave(home.PlanetNumber, aiPlanet.PlanetNumber, game.GameSecond + 100, Configuration.FIRST_AI_PLAYER_INDEX));
+			MethodInfo cycle = typeof(GameForm).GetMethod("RunNextCycle", BindingFlags.NonPublic | BindingFlags.Instance);
+			game.LastWaveInfoGameSecond = -1; // a new game second
+			cycle.Invoke(game, new object[] { true, false }); // drawn
+			IncomingWaveInfo alert = game.incomingWaveInfo.Single();
+			Assert.Same(home, alert.Planet);
+			Assert.StartsWith("5" + Language.Wave_To + home.Name + Language.Wave_In, alert.Message);
+			game.Options.AIMods[AIModifier.NoWaveWarnings] = true;
+			game.LastWaveInfoGameSecond = -1;
+			cycle.Invoke(game, new object[] { true, false });
+			Assert.Empty(game.incomingWaveInfo);
+			game.renderer = null;
+			game.ShutdownGame(false, false);
 		}
 
 		[Fact]
