@@ -881,6 +881,8 @@ namespace AIWar
             }
             if (!WasKilled || GameForm.Instance.IsExportingUnitRelativeChart)
                 return;
+            if (Player.Type == PlayerType.AI && Player.CommandShipsHome.Contains(this))
+                GameForm.Instance.AddJournalEntry(JournalEntryType.AI_HOME_COMMAND_STATION_DESTROYED);
             int change = UnitData.PositiveAIProgressionOnDeath - UnitData.KillNegativeAIProgression;
             if (Player.Type == PlayerType.AI)
                 change += UnitData.PositiveAIProgressionOnDeathAIOnly;

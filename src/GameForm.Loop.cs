@@ -95,7 +95,22 @@ namespace AIWar
             if (GameOver && !wasGameOver && CurrentTutorial == null && !IsExportingUnitRelativeChart)
             {
                 Achievement.CheckAllEndGameCompletion();
+                AddJournalEntry(JournalEntryType.EPILOGUE);
             }
+        }
+
+        /// <summary>
+        /// A page of the journal, made on every machine at the same moment of the game (the simulation is lock-step, and a new game
+        /// begins on every machine): kept in JournalEntries, which the saves and syncs carry, and shown in the journal panel.
+        /// Its title and text are Type_Title and Type_Text of journal.xml.
+        /// </summary>
+        public void AddJournalEntry(JournalEntryType Type)
+        {
+            JournalEntry entry = new JournalEntry(Type, GameSecond, Language.CurrentJournalStrings.GetValue(Type + "_Title"),
+                Language.CurrentJournalStrings.GetValue(Type + "_Text"));
+            JournalEntries.Add(entry);
+            JournalDisplay.Instance.Clear();
+            JournalDisplay.Instance.ShowJournal(entry);
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace AIWar
 
         public static void AddFileToLists(string Filename, string RelatedText, params List<GameSound>[] Lists)
         {
-            string FullFilename = "Sounds\\Voice\\" + Filename + ".ogg";
+            string FullFilename = ("Sounds\\Voice\\" + Filename + ".ogg").Replace('\\', Path.DirectorySeparatorChar);
             if (!File.Exists(FullFilename) && !GameForm.TestMode)
             {
                 return;

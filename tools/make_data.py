@@ -144,7 +144,7 @@ BUILT = {
     'LoadedDescriptionType + "_Desc"', 'LoadedDescriptionType + "_Wave"', 'NameAddendumTextType + "_Full"',
     'NameAddendumTextType + "_Short"', 'LoadedNameType + "_Abbr"', 'LoadedNameType + "_But"',
     'parentShipType + "_Template_" + templateIndex + "_Full"', 'parentShipType + "_Template_" + templateIndex + "_Desc"',
-    'parentShipType + "_Template_" + templateIndex + "_Abbr"'}
+    'parentShipType + "_Template_" + templateIndex + "_Abbr"', 'Type + "_Title"', 'Type + "_Text"'}
 shiptypes = enum('ShipType')
 by_value = {v: n for n, v in reversed(shiptypes)}
 for v in range(dict(shiptypes)['Scout'], dict(shiptypes)['LengthIncludingExpansion'] + 1):  # ShipTypeData: every number
@@ -154,6 +154,9 @@ for f, e in [('aitypes', 'AIType'), ('mapstyle', 'MapStyle'), ('galaxydisplay', 
              ('aimods', 'AIModifier'), ('aiplots', 'AIPlot'), ('minorfactions', 'AIMinorFaction')]:
     for n in names(e, ('Length', 'None', 'Unknown') if f not in ('aimods',) else ('Length',)):
         add(f, n, words(re.sub(r'^EXP\d+_', '', n)))
+for n in sorted(set(re.findall(r'AddJournalEntry\(JournalEntryType\.(\w+)\)', ALL))):  # GameForm.AddJournalEntry
+    add('journal', n + '_Title', words(n.title().replace('_', '')))
+    add('journal', n + '_Text', words(n.title().replace('_', '')) + '.')
 for n in names('AIMinorFaction'):
     add('minorfactions', n + '_Desc', words(n) + '.')
 for n in names('AchievementType', ('None',)):  # Enum.GetValues: Length too
@@ -305,7 +308,8 @@ sounds = set(re.findall(r'PlaySound(?:IfNotPlaying)?\(\s*"(\w+)"', ALL) + re.fin
 for arr in re.findall(r'ShotSounds = new string\[\] \{([^}]*)\}', ALL):
     sounds.update(n + e for n in re.findall(r'"(\w+)"', arr) for e in ('', 'Enemy'))  # own and enemy shots
 music = [re.sub(r'\\+', '/', m) for m in re.findall(r'Music = "(Music[^"]*\.ogg)"', ALL)] + ['Music/Ingame/Ingame1.ogg']
-wanted = ['Sounds/%s.ogg' % s for s in sorted(sounds)] + music
+voices = ['Sounds/Voice/%s.ogg' % n.replace('\\\\', '/') for n in re.findall(r'AddFileToLists\("([^"]+)"', CODE['VoiceCommands.cs'])]
+wanted = ['Sounds/%s.ogg' % s for s in sorted(sounds)] + music + voices
 if any(not os.path.exists(os.path.join(SRC, r)) for r in wanted):
     with tempfile.TemporaryDirectory() as tmp:
         subprocess.run(['sox', '-n', '-r', '8000', '-c', '1', '-b', '16', tmp + '/t.wav', 'trim', '0', '0.1'], check=True)

@@ -801,6 +801,7 @@ namespace AIWar.Windows
 			if (home != null)
 				form.SetCurrentPlanet(home, false);
 			form.SetIsGameOver(false);
+			form.AddJournalEntry(JournalEntryType.GAME_INTRODUCTION);
 			form.SetViewportCenteredOnFriendlyUnits();
 			Direct3DWrapper.SetZoom(FInt.FromParts(0, 250), true, true, Mat.Zero);
 			Direct3DWrapper.SetZoom(Mat.One, false, true, FInt.FromParts(0, 20));

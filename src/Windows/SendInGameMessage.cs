@@ -11,6 +11,7 @@ namespace AIWar.Windows
 	{
 		public static SendInGameMessage Instance = new SendInGameMessage();
 		TextBox txtMessage;
+		static readonly string[] VoicePhrases = { "you suck", "human failure", "avenger" }; // the insults of AIVoiceCommand, in its order
 
 		public SendInGameMessage()
 			: base(460, 100)
@@ -53,6 +54,9 @@ namespace AIWar.Windows
 				return;
 			GameForm form = GameForm.Instance;
 			form.SendIngameChat(form.LocalPlayerNumber + "|" + form.players[form.LocalPlayerNumber].Name + ": " + message, true);
+			int voiceCommand = Array.IndexOf(VoicePhrases, message.ToLowerInvariant());
+			if (voiceCommand >= 0)
+				form.SendAIVoiceCommand((AIVoiceCommand)voiceCommand); // the AI answers
 		}
 	}
 }

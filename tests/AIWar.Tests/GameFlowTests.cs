@@ -42,6 +42,7 @@ namespace AIWar.Tests
 			StartLobbyGame();
 			int planets = game.planets.Count, units = game.globalFgObjectsInternal.Count, second = game.GameSecond;
 			int nextWave = game.players[Configuration.FIRST_AI_PLAYER_INDEX].NextWaveGameSecond;
+			Assert.Equal(JournalEntryType.GAME_INTRODUCTION, game.JournalEntries.Single().Type);
 			InGameMenu.Instance.Controls.OfType<TextBox>().Single().Text = "GameFlowTests";
 			Click(InGameMenu.Instance, 1); // Save Game
 			Click(InGameMenu.Instance, 3); // Quit To Menu
@@ -55,6 +56,7 @@ namespace AIWar.Tests
 			Assert.Equal(units, game.globalFgObjectsInternal.Count);
 			Assert.Equal(second, game.GameSecond);
 			Assert.Equal(nextWave, game.players[Configuration.FIRST_AI_PLAYER_INDEX].NextWaveGameSecond);
+			Assert.Equal(JournalEntryType.GAME_INTRODUCTION, game.JournalEntries.Single().Type);
 			WindowsTests.Cycles(50);
 			Assert.True(game.GameSecond > second);
 			game.ShutdownGame(false, false);
@@ -205,6 +207,25 @@ namespace AIWar.Tests
 			WindowsTests.Cycles(20);
 			Assert.True(game.IsGameOver);
 			Assert.True(game.players[0].HasWon);
+			game.ShutdownGame(false, false);
+		}
+
+		[Fact]
+		public void TheJournalShowsTheIntroductionAtTheStartThenTheFallOfAnAIHomeAndTheEpilogueAtTheEnd()
+		{
+			StartLobbyGame();
+			Assert.Equal(JournalEntryType.GAME_INTRODUCTION, game.JournalEntries.Single().Type);
+			Assert.True(JournalDisplay.Instance.IsVisible);
+			Assert.Equal(Language.CurrentJournalStrings.GetValue("GAME_INTRODUCTION_Title"), JournalDisplay.Instance.Title);
+			game.players[Configuration.FIRST_AI_PLAYER_INDEX].CommandShipsHome[0].Health = 0;
+			WindowsTests.Cycles(20);
+			Assert.Equal(JournalEntryType.AI_HOME_COMMAND_STATION_DESTROYED, game.JournalEntries.Last().Type);
+			foreach (Player ai in game.players.Where(p => p.Type == PlayerType.AI))
+				foreach (ForegroundObject station in ai.CommandShipsHome.ToArray())
+					station.Health = 0;
+			WindowsTests.Cycles(20);
+			Assert.Equal(JournalEntryType.EPILOGUE, game.JournalEntries.Last().Type);
+			Assert.Equal(Language.CurrentJournalStrings.GetValue("EPILOGUE_Title"), JournalDisplay.Instance.Title);
 			game.ShutdownGame(false, false);
 		}
 

@@ -220,6 +220,48 @@ namespace AIWar.Tests
 			game.IsGameHost = false;
 		}
 
+		static void SendChatLine(string Line)
+		{
+			SendInGameMessage.Instance.StartDisplay();
+			SendInGameMessage.Instance.Controls.OfType<TextBox>().Single().Text = Line;
+			ClickButton(SendInGameMessage.Instance.Controls.OfType<MenuButton>().First()); // Send
+			Cycles(40);
+		}
+
+		[Fact]
+		public void TheChatLineYouSuckBringsBackAnAITauntButNotAgainWithinAMinute()
+		{
+			Click(StartGame.Instance, "THostGame");
+			Click(Lobby.Instance, "LobbyStart");
+			game.renderer = new Direct3DRenderer(null);
+			Cycles(200, () => game.GameSecond > 0); // the AI says nothing in the second it last spoke, 0 at first
+			List<string> taunts = VoiceCommands.AICommandListsFull[AIVoiceCommand.Insult].Select(s => s.RelatedText).ToList();
+			Func<int> tauntCount = () => game.players[game.LocalPlayerNumber].Messages.Count(m => taunts.Contains(m.DrawnText));
+			SendChatLine("You Suck");
+			Assert.Equal(1, tauntCount());
+			SendChatLine("you suck");
+			Assert.Equal(1, tauntCount());
+			game.renderer = null;
+			game.ShutdownGame(false, false);
+		}
+
+		[Fact]
+		public void ThePlanetNotesWindowRenamesThePlanetButAnEmptyNameKeepsTheOldOne()
+		{
+			Click(StartGame.Instance, "THostGame");
+			Click(Lobby.Instance, "LobbyStart");
+			Planet home = game.planets.First(p => p.ControllingPlayer == game.LocalPlayerNumber);
+			foreach (string name in new[] { "New Home", "" })
+			{
+				EditPlanetNotes.Instance.StartDisplay(home);
+				EditPlanetNotes.Instance.Controls.OfType<TextBox>().First().Text = name;
+				ClickButton(EditPlanetNotes.Instance.Controls.OfType<MenuButton>().First()); // OK
+				Cycles(40);
+				Assert.Equal("New Home", home.Name);
+			}
+			game.ShutdownGame(false, false);
+		}
+
 		// A key pressed as Mono delivers it: to the control that holds the focus, or the game window
 		static void PressKey(Keys Key)
 		{
