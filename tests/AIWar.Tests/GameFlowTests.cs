@@ -117,7 +117,7 @@ namespace AIWar.Tests
 			Player ai = StartGameWithAFrontLine();
 			game.Options.AIMods[AIModifier.NoWaves] = true;
 			ai.NextWaveGameSecond = ai.NextReinforcementsGameSecond = game.GameSecond;
-			CyclesWithAI(() => AILoop.Instance.players[ai.Number].LastNumberOfReinforcements > 0); // queued after the wave would be
+			CyclesWithAI(() => AILoop.Instance.players[ai.Number] != null && AILoop.Instance.players[ai.Number].LastNumberOfReinforcements > 0); // queued after the wave would be
 			int second = game.GameSecond;
 			CyclesWithAI(() => game.GameSecond > second + 60);
 			Assert.DoesNotContain(game.InboundWaves, IsWaveToTheHuman);
