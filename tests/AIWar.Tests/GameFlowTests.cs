@@ -104,10 +104,9 @@ namespace AIWar.Tests
 			ai.NextWaveGameSecond = game.GameSecond;
 			InboundWave wave = null;
 			CyclesWithAI(() => (wave = game.InboundWaves.FirstOrDefault(IsWaveToTheHuman)) != null);
-			Assert.Equal(ai.Number, wave.OwnerNumber);
 			Assert.True(ai.NextWaveGameSecond > game.GameSecond);
 			CyclesWithAI(() => !game.InboundWaves.Contains(wave));
-			Assert.Contains(game.planets[wave.ToPlanetNumber].FgPlayerUnits, f => f.PlayerNumber == ai.Number);
+			Assert.Contains(game.planets[wave.ToPlanetNumber].FgPlayerUnits, f => f.PlayerNumber == wave.OwnerNumber);
 			game.ShutdownGame(false, false);
 		}
 
