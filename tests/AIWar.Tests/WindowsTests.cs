@@ -200,7 +200,7 @@ namespace AIWar.Tests
 			Click(StartGame.Instance, "TSettings");
 			NumericUpDown volume = Settings.Instance.Controls.OfType<NumericUpDown>().First(); // the music volume
 			volume.Controls.OfType<TextBox>().Single().Text = "10"; // typed into its box, not taken
-			Click(Settings.Instance, "Back");
+			ClickButton(Settings.Instance.Controls.OfType<MenuButton>().ElementAt(1)); // Back
 			Click(StartGame.Instance, "TSettings");
 			Assert.Equal(game.GameSettings.MusicVolume.ToString(), volume.Text);
 			ClickButton(Settings.Instance.Controls.OfType<MenuButton>().First()); // OK
@@ -293,6 +293,7 @@ namespace AIWar.Tests
 			new GameSmallButton(0, 0, GameSmallButtonType.Message, game.renderer, GameSmallButtonSize.Normal); // as the HUD makes it
 			FieldInfo visible = typeof(Control).GetField("is_visible", BindingFlags.NonPublic | BindingFlags.Instance);
 			visible.SetValue(game, true); // counts as shown (Show would run Load, the main loop), so the focus moves as in the game
+			game.Controls.Add(SendInGameMessage.Instance); // the program's one game window (another test's window may have made it)
 			try
 			{
 				for (int i = 0; i < 2; i++)
