@@ -212,9 +212,7 @@ namespace AIWar.Tests
 		{
 			Game().IsGameHost = true; // playing alone: the host's own messages come back to it
 			game.renderer = new Direct3DRenderer(null);
-			SendInGameMessage.Instance.StartDisplay();
-			SendInGameMessage.Instance.Controls.OfType<TextBox>().Single().Text = "hello";
-			ClickButton(SendInGameMessage.Instance.Controls.OfType<MenuButton>().First()); // Send
+			SendChatLine("hello");
 			Assert.EndsWith(": hello", game.players[game.LocalPlayerNumber].Messages.Last().DrawnText);
 			game.renderer = null;
 			game.IsGameHost = false;
