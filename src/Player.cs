@@ -10,8 +10,6 @@ namespace AIWar
 		public const int AI_TEAM = 2;
 		public const int STARTING_RESOURCES = 40000;
 		public const int SECONDS_BETWEEN_SNAPSHOTS = 60;
-		public const int WAVE_WARNING_SECONDS = 60;
-		public const int REINFORCEMENTS_INTERVAL_SECONDS = 300;
 
 		/// <summary>
 		/// The colours offered in the lobby; the two before the last are the AI players' defaults.
@@ -454,7 +452,7 @@ namespace AIWar
 			if (NextWaveGameSecond == 0)
 				NextWaveGameSecond = game.GameSecond + waveInterval;
 			if (NextReinforcementsGameSecond == 0)
-				NextReinforcementsGameSecond = game.GameSecond + REINFORCEMENTS_INTERVAL_SECONDS;
+				NextReinforcementsGameSecond = game.GameSecond + 300;
 			string progressAndTech = "|" + AIProgressionLevelEffective + "|" + AITechLevel + "|";
 			if (game.GameSecond >= NextWaveGameSecond)
 			{
@@ -462,12 +460,12 @@ namespace AIWar
 				Dictionary<AIModifier, bool> mods = game.Options.AIMods;
 				FInt size = AIDifficulty * (1 + (FInt)AIProgressionLevelEffective / 100) * (mods.ContainsKey(AIModifier.DoubleWaves) ? 2 : 1) / (mods.ContainsKey(AIModifier.HalfWaves) ? 2 : 1);
 				if (!mods.ContainsKey(AIModifier.NoWaves))
-					AILoop.Instance.QueueAICommand(AICommand.Create("SendWave", Number + "|" + (game.GameSecond + WAVE_WARNING_SECONDS) + progressAndTech +
+					AILoop.Instance.QueueAICommand(AICommand.Create("SendWave", Number + "|" + (game.GameSecond + 60) + progressAndTech +
 						CurrentOptions.GetStringFromAIMods(mods) + "|" + size.RawValue));
 			}
 			if (game.GameSecond >= NextReinforcementsGameSecond)
 			{
-				NextReinforcementsGameSecond = game.GameSecond + REINFORCEMENTS_INTERVAL_SECONDS;
+				NextReinforcementsGameSecond = game.GameSecond + 300;
 				AILoop.Instance.QueueAICommand(AICommand.Create("SendReinforcements", Number + "|" + (game.GameSecond + 10) + progressAndTech + (1 + AIProgressionLevelEffective / 50)));
 			}
 		}
