@@ -719,10 +719,11 @@ namespace AIWar
 				if ((buyTurrets.Count > 0 && lowChance > 0) && buyTurrets.Count > 0 && AILoop.Instance.AIRandom.Next(0, 100) > lowChance)
 				{
 					ForegroundObjectType fgType = buyTurrets[AILoop.Instance.AIRandom.Next(0, buyTurrets.Count)];
+					bool capped = false;
 					if (Player.UnitTypes.ContainsKey(fgType) && Player.UnitTypes[fgType].AIPerPlanetShipCap != -1)
 					{
 						if (Player.UnitTypes[fgType].AIPerPlanetShipCap == 0)
-							continue;
+							capped = true;
 						if (!countToHave.ContainsKey(fgType))
 						{
 							if (roll.ShipTypeCounts.ContainsKey(fgType))
@@ -731,12 +732,14 @@ namespace AIWar
 								countToHave[fgType] = 1;
 						}
 						if (countToHave[fgType] >= Player.UnitTypes[fgType].AIPerPlanetShipCap)
-							continue;
-						countToHave[fgType]++;
+							capped = true;
+						else
+							countToHave[fgType]++;
 
 					}
 
-					toBuy.Add(fgType);
+					if (!capped)
+						toBuy.Add(fgType);
 				}
 				if ((minesBuy.Count > 0 && extraChance > 0) && roll.Mines.Count < maxMines && AILoop.Instance.AIRandom.Next(0, 100) > extraChance)
 				{
