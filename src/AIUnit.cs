@@ -309,8 +309,12 @@ namespace AIWar
             int playerNumber = unitData.PlayerNumber;
             if (PlayerNumber != playerNumber || Type == ForegroundObjectType.None)
             {
+                if (CurrentPlanet != null)
+                    CurrentPlanet.Units[PlayerNumber].RemoveShip(this);
                 PlayerNumber = playerNumber;
                 Type = unitData.Type;
+                if (CurrentPlanet != null)
+                    CurrentPlanet.Units[PlayerNumber].AddShip(this);
                 if (PlayerNumber >= 0 && AILoop.Instance.players[PlayerNumber] != null)
                     UnitType = AILoop.Instance.players[PlayerNumber].UnitTypes[Type];
             }
@@ -321,6 +325,7 @@ namespace AIWar
             LocationCenter = unitData.LocationCenter;
             DestinationPoint = unitData.DestinationPoint;
             CloakingLevel = unitData.CloakingLevel;
+            ActionStatus = unitData.ActionStatus;
 
             ObjectToKillNumber = unitData.ObjectToKillNumber;
             Health = unitData.Health;
