@@ -133,9 +133,6 @@ namespace AIWar
 				case ForegroundObjectType.AreaMineRemains:
 					if (!Mines.Contains(unit)) { Mines.Add(unit); }
 					break;
-				case ForegroundObjectType.RadarJammer:
-					if (!this.EnemyRadarJammers.Contains(unit)) { this.EnemyRadarJammers.Add(unit); }
-					break;
 			}
 			switch (unit.UnitType.ShipType)
 			{
@@ -217,9 +214,6 @@ namespace AIWar
 					case ForegroundObjectType.AreaMine:
 					case ForegroundObjectType.AreaMineRemains:
 						if (!otherPlayer.Mines.Contains(unit)) { otherPlayer.Mines.Add(unit); }
-						break;
-					case ForegroundObjectType.RadarJammer:
-						if (!otherPlayer.EnemyRadarJammers.Contains(unit)) { otherPlayer.EnemyRadarJammers.Add(unit); }
 						break;
 				}
 			}
