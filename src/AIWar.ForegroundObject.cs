@@ -1103,12 +1103,12 @@ namespace AIWar
 																						{
 																							case ForegroundObjectType.EMPMine:
 																								{
-																									if (!UnitData.IsImmuneToParalysisAttacks)
+																									if (!fgo.UnitData.IsImmuneToParalysisAttacks)
 																									{
-																										ParalysisCount += enemyMine.UnitData.AttackParalysisTime;
-																										if (ParalysisCount > 3600)
+																										fgo.ParalysisCount += enemyMine.UnitData.AttackParalysisTime;
+																										if (fgo.ParalysisCount > 3600)
 																										{
-																											ParalysisCount = 3600;
+																											fgo.ParalysisCount = 3600;
 																										}
 																									}
 																								}
