@@ -548,6 +548,8 @@ namespace AIWar {
                     break;
                 selectedIndex++;
             }
+            if (selectedIndex >= Dropdown.Items.Count)
+                selectedIndex = -1;
             Dropdown.SelectedIndex = selectedIndex;
         }
         public static int GetDropdownTextValue(System.Windows.Forms.ComboBox Dropdown) {
