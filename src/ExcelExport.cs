@@ -154,7 +154,7 @@ namespace AIWar
                     Text.Append("\">");
                     
                     Text.Append("<Data ss:Type=\"String\">");
-                    Text.Append(Cell.Text);
+                    Text.Append(System.Security.SecurityElement.Escape(Cell.Text));
                     Text.Append("</Data></Cell>" + Environment.NewLine);
                 }
                 Text.Append("   </Row>" + Environment.NewLine);
