@@ -645,7 +645,7 @@ namespace AIWar
                         {
                             unitsToSpawn -= defaultUnitCost;
                         }
-                        else if (unitType.ShipCapMultiplier != Mat.One)
+                        else
                         {
                             unitsToSpawn -= (defaultUnitCost / unitType.ShipCapMultiplier);
                         }
