@@ -253,7 +253,7 @@ namespace AIWar
                         nis = UnitData.NicheTextSize;
                     }
                 }
-                FarZoomIcon nfzi = new FarZoomIcon(this.PlayerColor, Animator.FarZoomBorderImage, Animator.FarZoomImage, nic, nit, nis);
+                FarZoomIcon nfzi = new FarZoomIcon(circleColor, Animator.FarZoomBorderImage, Animator.FarZoomImage, nic, nit, nis);
                 t[Type] = nfzi;
                 AllFarZoomIcons.Add(nfzi);
             }
