@@ -396,7 +396,7 @@ namespace AIWar
                 Y = 2000000000;
             }
 
-            Point OldCenter = bounds.Location;
+            Point OldCenter = locationCenter;
 
             if (bounds.X != X || bounds.Y != Y)
             {
@@ -483,7 +483,7 @@ namespace AIWar
                                             }
 
                                             Point MovingPoint = this.LocationCenter;
-                                            FInt angleBetweenPoints = Mat.AngleBetweenPointsRadians(MovingPoint, limiterPoint);
+                                            FInt angleBetweenPoints = Mat.AngleBetweenPointsRadians(player.LocationCenter, MovingPoint);
                                             MovingPoint.Y += (furthestRadius * Mat.Sin(angleBetweenPoints)).IntValue;
                                             MovingPoint.X += (furthestRadius * Mat.Cos(angleBetweenPoints)).IntValue;
                                             limiterPoint = MovingPoint;
@@ -503,8 +503,8 @@ namespace AIWar
                                     FInt angleBetweenPoints = Mat.AngleBetweenPointsRadians(CombinedPoints,
                                         this.LocationCenter);
                                     Point MovingPoint = this.LocationCenter;
-                                    limiterPoint = new Point(MovingPoint.X + (furthestRadius * Mat.Sin(angleBetweenPoints)).IntValue,
-                                        this.LocationCenter.Y + (furthestRadius * Mat.Cos(angleBetweenPoints)).IntValue);
+                                    limiterPoint = new Point(MovingPoint.X + (furthestRadius * Mat.Cos(angleBetweenPoints)).IntValue,
+                                        this.LocationCenter.Y + (furthestRadius * Mat.Sin(angleBetweenPoints)).IntValue);
 
 
                                     if (first)
@@ -592,8 +592,8 @@ namespace AIWar
             {
                 if (this.TractorBeamObjects != null && this.TractorBeamObjects.Count > 0)
                 {
-                    int xOffset = this.bounds.X - OldCenter.X;
-                    int yOffset = this.bounds.Y - OldCenter.Y;
+                    int xOffset = this.locationCenter.X - OldCenter.X;
+                    int yOffset = this.locationCenter.Y - OldCenter.Y;
 
                     foreach (ForegroundObject fgo in this.TractorBeamObjects)
                     {
