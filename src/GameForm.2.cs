@@ -191,7 +191,7 @@ namespace AIWar
 
 					bool isOldVersion = false;
 
-					if (this.GameLoadingFromVersion.Substring(46).Length == 2)
+					if (this.GameLoadingFromVersion.Length >= 46 && this.GameLoadingFromVersion.Substring(46).Length == 2)
 					{isOldVersion = false;}
 					else
 					{isOldVersion = this.GameLoadingFromVersion.CompareTo(this.GameVersion) > 0;}
