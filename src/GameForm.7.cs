@@ -133,7 +133,7 @@ namespace AIWar
                             currentMusic = new GameMusic(musicRemainingList[0]);
                             musicRemainingList.RemoveAt(0);
                         }
-                        else
+                        else if (musicRemainingList.Count > 0)
                         {
                             currentMusic = new GameMusic(musicRemainingList[0]);
                             musicRemainingList.RemoveAt(0);
