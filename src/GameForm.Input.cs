@@ -853,7 +853,7 @@ namespace AIWar
             // the next free button of the rows, or a spare one once they are full
             GameButton next(GameButtonType Type)
             {
-                if (column >= ButtonRows[row].Length)
+                if (row < ButtonRows.Count && column >= ButtonRows[row].Length)
                 {
                     row++;
                     column = 0;
