@@ -125,6 +125,72 @@ namespace AIWar.Tests
 		}
 
 		[Fact]
+		public void AZenithReserveKilledOnTheHostAsksForItsWorthOfShipsForTheKiller()
+		{
+			GameForm game = NewGame();
+			game.Options.EnabledExpansions[1] = true;
+			DatabaseContent.Update(); // the Zenith ships to buy
+			game.IsGameHost = true;
+			game.ClientRequestedCommands = new List<GameCommand>();
+			Planet planet = game.planets[0];
+			ForegroundObject attacker = Unit(game, 1, 0, 0, planet);
+			ForegroundObject reserve = game.AddFgObject(new ForegroundObject(2, 500, 0, 8, ForegroundObjectType.ZenithReserveShipsI, ActionStatus.Normal, true));
+			reserve.SetCurrentPlanet(planet, true, true);
+			ForegroundObject shot = DatabaseContent.GetNewReusableObject(0, 0, planet, ForegroundObjectType.ShotBasic);
+			shot.ShotBy = attacker;
+			shot.SetShotObjectToKill(reserve, false, reserve.Health, 0, null);
+
+			shot.DoShotHit();
+
+			Assert.True(reserve.ToBeRemoved);
+			FInt worth = Mat.Zero; // in ship-cap shares, ships whose multiplier is one counting whole
+			foreach (GameCommand command in game.ClientRequestedCommands)
+			{
+				Assert.Equal(GameCommandType.AIBuyShip, command.Type);
+				ForegroundUnitType unitType = game.players[0].UnitTypes[(ForegroundObjectType)Convert.ToInt32(command.Data[1])];
+				worth += unitType.UsesShipCap ? Mat.One / unitType.ShipCapMultiplier : Mat.One;
+			}
+			Assert.True(worth >= (FInt)600 && worth < (FInt)601, worth.ToString());
+		}
+
+		[Fact]
+		public void AnEMPMineParalysesTheEnemiesAroundItNotTheShipThatSetItOff()
+		{
+			GameForm game = NewGame();
+			Planet planet = game.planets[0];
+			ForegroundObject mine = game.AddFgObject(new ForegroundObject(1, 0, 0, 8, ForegroundObjectType.EMPMine, ActionStatus.Normal, true));
+			mine.SetCurrentPlanet(planet, true, true);
+			ForegroundObject trigger = Unit(game, 2, 0, 0, planet), bystander = Unit(game, 3, 200, 0, planet);
+			planet.Units[0].Recalculate();
+			planet.Units[8].Recalculate();
+			trigger.SetDestination(new Point(1000, 0), true, false);
+
+			trigger.MovePlayerUnit(true);
+
+			Assert.True(mine.ToBeRemoved);
+			Assert.Equal(mine.UnitData.AttackParalysisTime, bystander.ParalysisCount);
+			Assert.Equal(0, trigger.ParalysisCount);
+		}
+
+		[Fact]
+		public void AShipMovedIntoAnEnemyForceFieldIsPushedBackOutOnItsOwnSide()
+		{
+			GameForm game = NewGame();
+			Planet planet = game.planets[0];
+			ForegroundObject field = game.AddFgObject(new ForegroundObject(1, 0, 0, 8, ForegroundObjectType.ForceFieldGenerator, ActionStatus.Normal, true));
+			field.SetCurrentPlanet(planet, true, true);
+			ForegroundObject fighter = Unit(game, 2, -5000, 0, planet);
+			field.IsForceFieldOn = true;
+			planet.Units[0].Recalculate();
+			int radius = field.CurrentForceFieldRadius;
+
+			fighter.LocationCenter = new Point(-radius / 2, 0);
+
+			Assert.True(fighter.LocationCenter.X <= -radius, fighter.LocationCenter.ToString());
+			Assert.Equal(0, fighter.LocationCenter.Y);
+		}
+
+		[Fact]
 		public void WormholeTransitKeepsOnlyThePathAndArrivalEndsIt()
 		{
 			GameForm game = NewGame();
