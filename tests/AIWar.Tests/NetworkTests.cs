@@ -57,7 +57,7 @@ namespace AIWar.Tests
 			return Array.FindIndex(Game.players, p => p.Name == Game.GameSettings.CurrentPlayerName);
 		}
 
-		// The game loop's polling (GameForm.7), until Done or ten seconds; with a Joined player (-1: the one joining, until
+		// The game loop's polling (GameForm.RunNextCycle), until Done or ten seconds; with a Joined player (-1: the one joining, until
 		// the host numbers it), the client polls as that player's machine and the server as the host.
 		static bool Poll(Func<bool> Done, int Joined = 0)
 		{
