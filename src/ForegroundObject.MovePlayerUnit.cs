@@ -1106,9 +1106,9 @@ namespace AIWar
 																									if (!fgo.UnitData.IsImmuneToParalysisAttacks)
 																									{
 																										fgo.ParalysisCount += enemyMine.UnitData.AttackParalysisTime;
-																										if (fgo.ParalysisCount > 3600)
+																										if (fgo.ParalysisCount > Configuration.MaxParalysisTime)
 																										{
-																											fgo.ParalysisCount = 3600;
+																											fgo.ParalysisCount = Configuration.MaxParalysisTime;
 																										}
 																									}
 																								}

@@ -409,10 +409,10 @@ namespace AIWar
                 if (ShotBy.UnitData.AttackParalysisTime > 0 && !objectDamaged.UnitData.IsImmuneToParalysisAttacks)
                 {
                     objectDamaged.ParalysisCount += ShotBy.UnitData.AttackParalysisTime;
-                    if(objectDamaged.ParalysisCount > 3600)
+                    if(objectDamaged.ParalysisCount > Configuration.MaxParalysisTime)
                     {
                         // Cap stacked paralysis so things don't get too crazy.
-                        objectDamaged.ParalysisCount = 3600;
+                        objectDamaged.ParalysisCount = Configuration.MaxParalysisTime;
                     }
                 }
                 if (objectDamaged.UnitData.ReflectsIncomingAttacks 

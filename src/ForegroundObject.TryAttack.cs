@@ -903,8 +903,8 @@ namespace AIWar
             if (target.IsPlayerUnit && baseThing.UnitData.AttackParalysisTime > 0 && !target.UnitData.IsImmuneToParalysisAttacks)
             {
                 target.ParalysisCount += baseThing.UnitData.AttackParalysisTime;
-                if (target.ParalysisCount > 3600)
-                    target.ParalysisCount = 3600;
+                if (target.ParalysisCount > Configuration.MaxParalysisTime)
+                    target.ParalysisCount = Configuration.MaxParalysisTime;
             }
 
             if (target.IsPlayerUnit && baseThing.UnitData.EngineDamageStrength > 0 && target.UnitData.EngineHealth < INFINITE_ENGINE_HEALTH)
