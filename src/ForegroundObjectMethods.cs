@@ -17,7 +17,7 @@ namespace AIWar
             }
             
             int DistFromRollupToBeHome = Mat.ApproxDistanceBetweenPointsFast(this.LocationCenter, this.GuardingObject.LocationCenter);
-            if(DistFromRollupToBeHome > 13000) 
+            if(DistFromRollupToBeHome > Configuration.GUARD_RETREAT_RADIUS) 
             {
                 if((this.ObjectToKill != null && this.ObjectToKill.ActionStatus != ActionStatus.MinorFaction && this.ObjectToKill.IsPlayerUnit && this.ObjectToKill.UnitData.ShipsBreakGuardToFollow)
                     || (this.CurrentRollup != null && this.CurrentRollup.HumanPlayerFollowableShips.Count > 0)) // stay and attack

@@ -365,7 +365,7 @@ namespace AIWar {
                             return null;
                         }
                     }
-                    if (Mat.ApproxDistanceBetweenPointsFast(NewLoc, new Point(0, 0)) > (59000 - fut.LoneUnitRadius * 2)) {
+                    if (Mat.ApproxDistanceBetweenPointsFast(NewLoc, new Point(0, 0)) > (Configuration.MaxShipDistanceFromPlanetCenter - fut.LoneUnitRadius * 2)) {
                         if (PlayerNumber == LocalPlayerNumber) {
                             if (PlaySound)
                                 this.PlaySound("Buzz", SoundType.Interface);

@@ -70,7 +70,7 @@ namespace AIWar
 
                 for (int crystalClusterNumber = 0; crystalClusterNumber < crystalClusters; crystalClusterNumber++)
                 {
-                    pos = Mat.GetRandomPointFromCircleCenter(rnd, new Point(0, 0), 6000, 45000);
+                    pos = Mat.GetRandomPointFromCircleCenter(rnd, new Point(0, 0), Configuration.MinJunkPlacement, Configuration.MaxJunkPlacement);
 
                     crystalsInCluster = rnd.Next(20, 150);
 
@@ -113,7 +113,7 @@ namespace AIWar
 
                         while (needToFindLocation)
                         {
-                            j = Mat.GetRandomPointFromCircleCenter(rnd, new Point(0, 0), 15000, 35000);
+                            j = Mat.GetRandomPointFromCircleCenter(rnd, new Point(0, 0), Configuration.MinWormholePlacement, Configuration.MaxWormholePlacement);
 
                             needToFindLocation = false;
 
@@ -180,7 +180,7 @@ namespace AIWar
 
                     while (needToFindLocation)
                     {
-                        pos = Mat.GetRandomPointFromCircleCenter(rnd, new Point(0, 0), 25000, 50000);
+                        pos = Mat.GetRandomPointFromCircleCenter(rnd, new Point(0, 0), Configuration.MinCrystalPlacement, Configuration.MaxCrystalPlacement);
                         
                         needToFindLocation = false;
                         
