@@ -33,9 +33,9 @@ namespace AIWar.Tests
 			return game;
 		}
 
-		private static ForegroundObject Unit(GameForm Game, int Number, int X, int PlayerNumber, Planet Planet)
+		private static ForegroundObject Unit(GameForm Game, int Number, int X, int PlayerNumber, Planet Planet, ForegroundObjectType Type = ForegroundObjectType.Fighter)
 		{
-			ForegroundObject unit = new ForegroundObject(Number, X, 0, PlayerNumber, ForegroundObjectType.Fighter, ActionStatus.Normal, true);
+			ForegroundObject unit = new ForegroundObject(Number, X, 0, PlayerNumber, Type, ActionStatus.Normal, true);
 			unit.SetCurrentPlanet(Planet, true, true);
 			return Game.AddFgObject(unit);
 		}
@@ -134,8 +134,7 @@ namespace AIWar.Tests
 			game.ClientRequestedCommands = new List<GameCommand>();
 			Planet planet = game.planets[0];
 			ForegroundObject attacker = Unit(game, 1, 0, 0, planet);
-			ForegroundObject reserve = game.AddFgObject(new ForegroundObject(2, 500, 0, 8, ForegroundObjectType.ZenithReserveShipsI, ActionStatus.Normal, true));
-			reserve.SetCurrentPlanet(planet, true, true);
+			ForegroundObject reserve = Unit(game, 2, 500, 8, planet, ForegroundObjectType.ZenithReserveShipsI);
 			ForegroundObject shot = DatabaseContent.GetNewReusableObject(0, 0, planet, ForegroundObjectType.ShotBasic);
 			shot.ShotBy = attacker;
 			shot.SetShotObjectToKill(reserve, false, reserve.Health, 0, null);
@@ -150,7 +149,7 @@ namespace AIWar.Tests
 				ForegroundUnitType unitType = game.players[0].UnitTypes[(ForegroundObjectType)Convert.ToInt32(command.Data[1])];
 				worth += unitType.UsesShipCap ? Mat.One / unitType.ShipCapMultiplier : Mat.One;
 			}
-			Assert.True(worth >= (FInt)600 && worth < (FInt)601, worth.ToString());
+			Assert.True(worth >= 600 && worth < 601, worth.ToString());
 		}
 
 		[Fact]
@@ -158,8 +157,7 @@ namespace AIWar.Tests
 		{
 			GameForm game = NewGame();
 			Planet planet = game.planets[0];
-			ForegroundObject mine = game.AddFgObject(new ForegroundObject(1, 0, 0, 8, ForegroundObjectType.EMPMine, ActionStatus.Normal, true));
-			mine.SetCurrentPlanet(planet, true, true);
+			ForegroundObject mine = Unit(game, 1, 0, 8, planet, ForegroundObjectType.EMPMine);
 			ForegroundObject trigger = Unit(game, 2, 0, 0, planet), bystander = Unit(game, 3, 200, 0, planet);
 			planet.Units[0].Recalculate();
 			planet.Units[8].Recalculate();
@@ -177,8 +175,7 @@ namespace AIWar.Tests
 		{
 			GameForm game = NewGame();
 			Planet planet = game.planets[0];
-			ForegroundObject field = game.AddFgObject(new ForegroundObject(1, 0, 0, 8, ForegroundObjectType.ForceFieldGenerator, ActionStatus.Normal, true));
-			field.SetCurrentPlanet(planet, true, true);
+			ForegroundObject field = Unit(game, 1, 0, 8, planet, ForegroundObjectType.ForceFieldGenerator);
 			ForegroundObject fighter = Unit(game, 2, -5000, 0, planet);
 			field.IsForceFieldOn = true;
 			planet.Units[0].Recalculate();
