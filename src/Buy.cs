@@ -45,11 +45,11 @@ namespace AIWar
             this.IsForAIReinforcements = IsForAIReinforcements;
             this.UnlockedBonusShipTypes = UnlockedBonusShipTypes;
             this.UnlockedCoreBonusTypes = UnlockedCoreBonusTypes;
-            InitializeType();
             if (AITypeData.Dictionary.ContainsKey(AIType))
             {
                 AIData = AITypeData.Dictionary[AIType];
             }
+            InitializeType();
         }
 
         private void InitializeType()

@@ -99,5 +99,16 @@ namespace AIWar.Tests
 			Assert.Equal(new Point(100, 200), aiPlanet.Wormholes[0].LocationCenter);
 			Assert.Equal(10, aiPlanet.Units.Length);
 		}
+
+		[Fact]
+		public void AHarderAIReinforcesItsCoreWorldsWithTheCoreStarshipAndAnEasierOneDoesNot()
+		{
+			NewGame();
+			AITypeData.Initialize();
+			Buy harder = new Buy(BuyCategory.StarshipCore, true, true, 7, AIType.Raid_Engine, null, null);
+			Buy easier = new Buy(BuyCategory.StarshipCore, true, true, 7, AIType.Entrenched_Homeworlder, null, null);
+			Assert.Contains(ForegroundObjectType.CoreStarship, harder.SubTypes);
+			Assert.DoesNotContain(ForegroundObjectType.CoreStarship, easier.SubTypes);
+		}
 	}
 }
